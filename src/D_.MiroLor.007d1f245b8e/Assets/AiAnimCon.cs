@@ -1,0 +1,19 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class AiAnimCon : MonoBehaviour
+{
+	public virtual void Update()
+	{
+		var value = true;
+		if (AssaultAiMain.isWalkAnim == value)
+		{
+			animation.Play("YourWalkingAnimHere");
+		}
+	}
+
+	public virtual void Main()
+	{
+	}
+}

@@ -1,0 +1,18 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class ReloadSound : MonoBehaviour
+{
+	public virtual void FixedUpdate()
+	{
+		if (Input.GetKeyDown("r"))
+		{
+			audio.Play();
+		}
+	}
+
+	public virtual void Main()
+	{
+	}
+}
