@@ -1,0 +1,38 @@
+using UnityEngine;
+
+/// <summary>
+/// Health of barrels, mines and other props: damage lowers the hit points, at 0
+/// "Detonate" is sent to the object, which explodes and is destroyed.
+/// </summary>
+[System.Serializable]
+[AddComponentMenu("Shooter Engine/Misc/Damage Receiver")]
+public class DamageReceiver : MonoBehaviour {
+	public float hitPoints = 100.0f;
+	public GameObject explosion;
+	public bool isEnemy;
+	public bool isBoss;
+	private bool detonated;
+
+	public virtual void ApplyDamage (float damage)
+	{
+		if (hitPoints <= 0)
+			return;
+		hitPoints -= damage;
+		if (hitPoints <= 0)
+			SendMessage("Detonate", SendMessageOptions.DontRequireReceiver);
+	}
+
+	public virtual void Detonate ()
+	{
+		if (detonated)
+			return;
+		detonated = true;
+		if (isEnemy)
+			GameStatus.enemiesKilled = GameStatus.enemiesKilled + 1;
+		if (isBoss)
+			GameStatus.bossesKilled = GameStatus.bossesKilled + 1;
+		if (explosion != null)
+			Instantiate(explosion, transform.position, transform.rotation);
+		Destroy(gameObject);
+	}
+}
