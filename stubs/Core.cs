@@ -204,6 +204,7 @@ namespace UnityEngine
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 				if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
 			var c = (Component)Activator.CreateInstance(componentType, true);
+			if (c is MonoBehaviour) StandIn.Deserialize(c);
 			Attach(c);
 			if (c is MonoBehaviour mb && activeSelf && !prefab) StandIn.Wake(mb);
 			return c;
@@ -662,6 +663,20 @@ namespace UnityEngine
 						f.SetValue(c, clone);
 					}
 				}
+		}
+
+		// Unity's serializer never leaves a script's public array, string or serializable class field null.
+		internal static void Deserialize(Component c)
+		{
+			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				Type t = f.FieldType;
+				if (f.GetValue(c) != null || f.IsInitOnly) continue;
+				if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+				else if (t == typeof(string)) f.SetValue(c, "");
+				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) || t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null)
+					f.SetValue(c, Activator.CreateInstance(t));
+			}
 		}
 
 		static object CloneObject(this Object o) { return memberwiseClone.Invoke(o, null); }

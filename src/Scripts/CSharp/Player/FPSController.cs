@@ -20,7 +20,7 @@ public class FPSController : MonoBehaviour {
 	public bool ladderClimbing;
 	private CapsuleCollider capsule;
 
-	public virtual void Awake ()
+	public virtual void Start ()
 	{
 		capsule = (CapsuleCollider)GetComponent(typeof(CapsuleCollider));
 	}

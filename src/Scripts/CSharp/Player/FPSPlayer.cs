@@ -24,7 +24,7 @@ public class FPSPlayer : MonoBehaviour {
 	private float infoTextEndTime;
 	private GameStatus gameStatus;
 
-	public virtual void Awake ()
+	public virtual void Start ()
 	{
 		hitPoints = maximumHitPoints;
 	}
