@@ -1,0 +1,432 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class WeaponTests : SceneTest
+{
+	class Probe : MonoBehaviour
+	{
+		public int empty;
+		public float reloading;
+		void GunIsEmpty() { empty++; }
+		void Reloading(float time) { reloading = time; }
+	}
+
+	// Fires as FPSAnimation does: Fire sent within the frame.
+	class Finger : MonoBehaviour
+	{
+		public bool pull;
+		void Update() { if (pull) SendMessage("Fire", SendMessageOptions.RequireReceiver); }
+	}
+
+	// Unity's serializer gives a script's unset public arrays empty arrays.
+	static T Script<T>(GameObject go) where T : Component
+	{
+		T c = go.Add<T>();
+		foreach (var f in typeof(T).GetFields())
+			if (f.FieldType.IsArray && f.GetValue(c) == null) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+		return c;
+	}
+
+	static GameObject Box(float x, float y, float z, string tag = "Untagged")
+	{
+		GameObject go = New(tag, typeof(BoxCollider)).At(x, y, z);
+		go.tag = tag;
+		return go;
+	}
+
+	static Bullet Shot(float x, float y, float yaw = 0)
+	{
+		GameObject go = New("Bullet").At(x, y, 0);
+		go.transform.rotation = Quaternion.Euler(0, yaw, 0);
+		return Script<Bullet>(go);
+	}
+
+	static GameObject[] Clones(GameObject prefab)
+	{
+		return ((GameObject[])Object.FindObjectsOfType(typeof(GameObject))).Where(g => g.name == prefab.name + "(Clone)").ToArray();
+	}
+
+	static int Times(AudioClip clip) { return StandIn.ClipsPlayed.Count(c => c == clip); }
+
+	[Fact]
+	public void CameraAimTargetsPlacesTargetsAlongTheForwardRay()
+	{
+		GameObject gun = New("Gun").At(0, -0.5f, 0), aim = New("Aim"), fix = New("Fix");
+		var cat = New("Eye").Add<CameraAimTargets>();
+		cat.angleFrom = cat.distanceFrom = gun.transform;
+		cat.aimTarget = aim.transform;
+		cat.fixedTarget = fix.transform;
+		GameObject wall = Box(0, 0, 10.5f);
+
+		StandIn.Step();
+		Assert.Equal(new Vector3(0, 0, 10), aim.transform.position);
+		Assert.Equal(new Vector3(0, 0, 50), fix.transform.position);
+		Assert.True(CameraAimTargets.aimed);
+
+		wall.transform.position = new Vector3(0, 0, 1);
+		StandIn.Step();
+		Assert.Equal(new Vector3(0, 0, 0.5f), CameraAimTargets.fixedTargetPos);
+		Assert.False(CameraAimTargets.aimed);
+		wall.active = false;
+		StandIn.Step();
+		Assert.Equal(new Vector3(0, 0, 50), CameraAimTargets.aimTargetPos);
+		Assert.Empty(StandIn.Errors);
+	}
+
+	[Fact]
+	public void BulletHitsAConcreteWallWithImpactHoleSoundDamageAndPush()
+	{
+		GameObject impact = Prefab("Impact"), hole = Prefab("Hole");
+		AudioClip sound = Clip("concrete");
+		GameObject wall = Box(0, 0, 5.5f, "Concrete");
+		var health = wall.Add<DamageReceiver>();
+		var body = wall.Add<Rigidbody>();
+		Bullet b = Shot(0, 0);
+		b.bulletConcreteImpact = new[] { impact };
+		b.bulletConcreteHole = new[] { hole };
+		b.bulletConcreteSound = new[] { sound };
+
+		StandIn.Step();
+		Assert.True(b == null);
+		Assert.Equal(80, health.hitPoints);
+		Assert.Equal(new Vector3(0, 0, 10), body.velocity);
+		Assert.Equal(new Vector3(0, 0, 5), Clones(impact)[0].transform.position);
+		Assert.Equal(wall.transform, Clones(hole)[0].transform.parent);
+		Assert.True(Played(sound));
+		Assert.Empty(StandIn.Errors);
+	}
+
+	[Fact]
+	public void BulletPassesGlassAndWaterUnlessShootThroughGlassIsOff()
+	{
+		GameObject crack = Prefab("Crack"), splash = Prefab("Splash");
+		AudioClip glassSound = Clip("glass"), waterSound = Clip("water");
+		GameObject glass = Box(0, 0, 5, "Glass"), pane = Box(0, 20, 5, "Glass");
+		Box(0, 10, 5, "Water");
+		DamageReceiver[] walls = { Box(0, 0, 20).Add<DamageReceiver>(), Box(0, 10, 20).Add<DamageReceiver>(), Box(0, 20, 20).Add<DamageReceiver>() };
+		Bullet b = Shot(0, 0), w = Shot(0, 10), stopped = Shot(0, 20);
+		b.bulletGlassHole = stopped.bulletGlassHole = new[] { crack };
+		b.bulletGlassSound = new[] { glassSound };
+		w.bulletWaterImpact = new[] { splash };
+		w.bulletWaterSound = new[] { waterSound };
+		stopped.shootThroughGlass = false;
+
+		StandIn.Run(0.1f);
+		Assert.Equal(80, walls[0].hitPoints);
+		Assert.Equal(80, walls[1].hitPoints);
+		Assert.Equal(100, walls[2].hitPoints);
+		Assert.True(stopped == null);
+		Assert.Contains(Clones(crack), c => c.transform.parent == glass.transform);
+		Assert.Contains(Clones(crack), c => c.transform.parent == pane.transform);
+		Assert.True(Played(glassSound) && Played(waterSound));
+		Assert.NotEmpty(Clones(splash));
+		Assert.Empty(StandIn.Errors);
+	}
+
+	[Fact]
+	public void BulletRicochetsOffMetalAtGlancingAnglesSplatsFleshAndDiesAfterLife()
+	{
+		StandIn.Reset(1);
+		GameStatus.projectorsAllowed = true;
+		GameStatus.projectors = 0;
+		GameObject glancing = Box(0, 0, 3.5f, "Metal"), straight = Box(0, 10, 3.5f, "Metal"), enemy = Box(0, 20, 3.5f, "Enemy");
+		glancing.Get<BoxCollider>().size = new Vector3(20, 1, 1);
+		DamageReceiver g = glancing.Add<DamageReceiver>(), s = straight.Add<DamageReceiver>();
+		var flesh = enemy.Add<CharacterDamage>();
+		GameObject splat = Prefab("Splat"), blood = Prefab("Blood");
+		Bullet ricochet = Shot(0, 0, 60), stopped = Shot(0, 10), hit = Shot(0, 20), lost = Shot(0, 30);
+		hit.bulletFleshSplat = new[] { splat };
+		hit.bulletFleshHole = new[] { blood };
+
+		StandIn.Step();
+		Assert.Equal(90, g.hitPoints);
+		Assert.False(ricochet == null);
+		Assert.Equal(80, s.hitPoints);
+		Assert.True(stopped == null);
+		Assert.Equal(80, flesh.hitPoints);
+		Assert.Single(Clones(splat));
+		Assert.Equal(1, GameStatus.projectors);
+		Assert.Equal(enemy.transform, Clones(blood)[0].transform.parent);
+		StandIn.Run(3.1f);
+		Assert.True(lost == null && ricochet == null);
+		Assert.Empty(StandIn.Errors);
+	}
+
+	Probe probe;
+	Finger finger;
+
+	BulletMachineGun Gun(Action<BulletMachineGun> set)
+	{
+		New("Camera").Add<Camera>().tag = "MainCamera";
+		GameObject root = New("Player");
+		probe = root.Add<Probe>();
+		var gun = New("Gun", typeof(AudioSource)).Under(root).Add<BulletMachineGun>();
+		finger = gun.gameObject.Add<Finger>();
+		gun.bullet = new[] { Prefab("Bullet", typeof(Bullet)) };
+		set(gun);
+		StandIn.Step();
+		return gun;
+	}
+
+	void Fire(float seconds)
+	{
+		finger.pull = true;
+		StandIn.Run(seconds);
+		finger.pull = false;
+	}
+
+	[Fact]
+	public void BulletMachineGunFiresBulletsAtItsRateThrowingHullsWithFlashAndSound()
+	{
+		Rigidbody hull = Prefab("Hull", typeof(EmptyHull)).Get<Rigidbody>();
+		AudioClip near = Clip("near"), far = Clip("far");
+		var light = New("Flash").Add<Light>();
+		BulletMachineGun gun = Gun(g =>
+		{
+			g.startBullets = 30;
+			g.emptyHull = hull;
+			g.throwPos = g.transform;
+			g.lightFlash = light;
+			g.shotNearSound = near;
+			g.shotFarSound = far;
+			g.scopeTexture = new Texture();
+		});
+
+		int flashes = 0;
+		finger.pull = true;
+		for (int i = 0; i < 15; i++) { StandIn.Step(); flashes += light.enabled ? 1 : 0; }
+		Assert.Equal(3, Object.FindObjectsOfType(typeof(Bullet)).Length);
+		Assert.Equal(3, Object.FindObjectsOfType(typeof(EmptyHull)).Length);
+		Assert.True(((EmptyHull)Object.FindObjectOfType(typeof(EmptyHull))).rigidbody.velocity.z > 2);
+		Assert.Equal(3, flashes);
+		Assert.Equal(3, Times(near));
+		Assert.False(Played(far));
+		Assert.Equal(27, gun.GetBulletsLeft());
+		Assert.Equal(20, gun.GetClips());
+		gun.SendMessage("ShowOptics", SendMessageOptions.RequireReceiver);
+		Assert.True(gun.inScope);
+		Assert.Empty(StandIn.Errors);
+	}
+
+	[Fact]
+	public void BulletMachineGunFireModesCycleAndLimitShotsPerTriggerPull()
+	{
+		BulletMachineGun gun = Gun(g => { g.startBullets = 30; g.fireMode = FireMode.Single; });
+		Screen.lockCursor = true;
+		StandIn.Hold("Fire1");
+		Fire(0.5f);
+		Assert.Single(Object.FindObjectsOfType(typeof(Bullet)));
+		Assert.True(probe.empty > 0);
+		Assert.True(gun.triggerTime > gun.baseInaccuracy);
+		StandIn.Release("Fire1");
+		StandIn.Hold("BurstMode");
+		StandIn.Step();
+		StandIn.Release("BurstMode");
+		Assert.Equal(FireMode.Burst, gun.fireMode);
+
+		StandIn.Hold("Fire1");
+		Fire(1.5f);
+		Assert.Equal(4, Object.FindObjectsOfType(typeof(Bullet)).Length);
+		Assert.Equal(gun.maximumInaccuracy, gun.triggerTime);
+		StandIn.Release("Fire1");
+		StandIn.Hold("BurstMode");
+		StandIn.Run(0.5f);
+		Assert.Equal(FireMode.Auto, gun.fireMode);
+		Assert.Equal(gun.baseInaccuracy, gun.triggerTime);
+		Assert.Empty(StandIn.Errors);
+	}
+
+	[Fact]
+	public void BulletMachineGunReloadsClipsThenRunsEmpty()
+	{
+		AudioClip reload = Clip("reload"), empty = Clip("empty"), far = Clip("far");
+		BulletMachineGun gun = Gun(g =>
+		{
+			g.clips = 1;
+			g.bulletsPerClip = 2;
+			g.reloadTime = 1;
+			g.reloadSound = reload;
+			g.emptySound = empty;
+			g.shotFarSound = far;
+			g.transform.position = new Vector3(0, 0, 20);
+		});
+
+		Fire(0.02f);
+		Assert.Equal(1f, probe.reloading);
+		Assert.True(Played(reload));
+		Assert.Equal("*", gun.GetBulletsLeft());
+		Fire(0.5f);
+		Assert.Empty(Object.FindObjectsOfType(typeof(Bullet)));
+		StandIn.Run(0.6f);
+		Assert.Equal(2, gun.GetBulletsLeft());
+		Assert.Equal(0, gun.GetClips());
+
+		Fire(0.5f);
+		Assert.Equal(2, Object.FindObjectsOfType(typeof(Bullet)).Length);
+		Assert.Equal(2, Times(far));
+		Assert.True(probe.empty > 0);
+		Assert.Equal(0, gun.GetBulletsLeft());
+		Screen.lockCursor = true;
+		StandIn.Hold("Fire1");
+		StandIn.Run(0.1f);
+		Assert.Equal(1, Times(empty));
+		Assert.Empty(StandIn.Errors);
+	}
+
+	[Fact]
+	public void DetonatorDamageHurtsAndPushesByDistanceWithinItsRadius()
+	{
+		GameObject barrel = Box(3, 0, 0);
+		var prop = barrel.Add<DamageReceiver>();
+		prop.hitPoints = 200;
+		var body = barrel.Add<Rigidbody>();
+		GameObject enemy = New("Enemy", typeof(CharacterDamage));
+		enemy.Get<CharacterDamage>().isEnemy = false;
+		Box(0, 0, -1.5f).Under(enemy);
+		var farAway = Box(10, 0, 0).Add<DamageReceiver>();
+		New("Explosion").Add<DetonatorDamage>();
+
+		StandIn.Step();
+		Assert.Equal(75, prop.hitPoints);
+		Assert.True(body.velocity.x > 0 && body.velocity.y > 0);
+		Assert.True(enemy == null);
+		Assert.Equal(100, farAway.hitPoints);
+		Assert.Empty(StandIn.Errors);
+	}
+
+	[Fact]
+	public void DetonatorDamageCheckVisibilityHurtsLessBehindObstacles()
+	{
+		GameObject seen = Box(3, 0, 0), hidden = Box(-3, 0, 0);
+		seen.layer = hidden.layer = 8;
+		Box(-1.5f, 0, 0).Get<BoxCollider>().size = new Vector3(0.5f, 4, 4);
+		DamageReceiver a = seen.Add<DamageReceiver>(), b = hidden.Add<DamageReceiver>();
+		a.hitPoints = b.hitPoints = 1000;
+		Rigidbody ra = seen.Add<Rigidbody>(), rb = hidden.Add<Rigidbody>();
+		New("Explosion").Add<DetonatorDamageCheckVisibility>();
+
+		StandIn.Step();
+		Assert.Equal(875, a.hitPoints);
+		Assert.Equal(992.5f, b.hitPoints);
+		Assert.Equal(1400, ra.velocity.magnitude, 1);
+		Assert.Equal(140, rb.velocity.magnitude, 1);
+		Assert.Empty(StandIn.Errors);
+	}
+
+	[Fact]
+	public void EmptyHullSoundsOnHardHitsAndIsDestroyedAfterLife()
+	{
+		AudioClip clink = Clip("clink");
+		var hull = New("Hull", typeof(AudioSource)).Add<EmptyHull>();
+		hull.audio.clip = clink;
+		hull.life = 1;
+		GameObject floor = Box(0, -1, 0);
+		StandIn.Step();
+		hull.SendMessage("OnCollisionEnter", new Collision(floor, new Vector3(0, 3, 0)), SendMessageOptions.RequireReceiver);
+		hull.SendMessage("OnCollisionEnter", new Collision(floor, new Vector3(0, 1, 0)), SendMessageOptions.RequireReceiver);
+		Assert.Equal(1, Times(clink));
+		StandIn.Run(1.1f);
+		Assert.True(hull == null);
+		Assert.Empty(StandIn.Errors);
+	}
+
+	[Fact]
+	public void LaserSightDrawsToWhatItHitsOrItsRangeAndToggles()
+	{
+		GameObject weapon = New("Weapon").At(0, 1, 0);
+		var line = weapon.Add<LineRenderer>();
+		weapon.Add<LaserSight>().lineRenderer = line;
+		GameObject wall = Box(0, 1, 10.5f);
+
+		StandIn.Step();
+		Assert.Equal(new Vector3(0, 1, 0), line.GetPosition(0));
+		Assert.Equal(new Vector3(0, 1, 10), line.GetPosition(1));
+		wall.active = false;
+		StandIn.Hold("LaserSight");
+		StandIn.Step();
+		Assert.Equal(new Vector3(0, 1, 50), line.GetPosition(1));
+		Assert.False(line.enabled);
+		Assert.Empty(StandIn.Errors);
+	}
+
+	[Fact]
+	public void RandomMaterialPicksOneForTheRendererOrTheProjector()
+	{
+		Material[] materials = { new Material(), new Material() };
+		GameObject mesh = Prefab("Mesh", typeof(Renderer), typeof(RandomMaterial)), decal = Prefab("Decal", typeof(Projector), typeof(RandomMaterial)), plain = Prefab("Plain", typeof(Renderer), typeof(RandomMaterial));
+		mesh.Get<RandomMaterial>().materials = decal.Get<RandomMaterial>().materials = materials;
+		decal.Get<RandomMaterial>().materialType = MaterialType.ProjectorMaterial;
+		plain.Get<RandomMaterial>().materials = new Material[0];
+
+		var m = (GameObject)Object.Instantiate(mesh, Vector3.zero, Quaternion.identity);
+		var d = (GameObject)Object.Instantiate(decal, Vector3.zero, Quaternion.identity);
+		var p = (GameObject)Object.Instantiate(plain, Vector3.zero, Quaternion.identity);
+		Assert.Contains(m.Get<Renderer>().material, materials);
+		Assert.Contains(d.Get<Projector>().material, materials);
+		Assert.Null(p.Get<Renderer>().material);
+		Assert.Empty(StandIn.Errors);
+	}
+
+	MeleeStrike knife;
+	AudioClip swish;
+
+	Collider Target(string name, int layer, GameObject parent = null)
+	{
+		GameObject go = New(name, typeof(CharacterDamage)).Under(parent ?? New("Root"));
+		go.transform.root.gameObject.layer = layer;
+		go.Add<Rigidbody>();
+		return go.Add<BoxCollider>();
+	}
+
+	void Strike(Collider c, string message = "OnTriggerEnter") { knife.SendMessage(message, c, SendMessageOptions.RequireReceiver); }
+
+	GameObject Player()
+	{
+		GameObject player = New("Player", typeof(FPSPlayer));
+		player.layer = 8;
+		knife = New("Knife", typeof(AudioSource)).Under(player).Add<MeleeStrike>();
+		knife.sounds = new[] { swish = Clip("swish") };
+		StandIn.Step();
+		return player;
+	}
+
+	[Fact]
+	public void MeleeStrikeHurtsAndPushesWhatThePlayerStrikes()
+	{
+		Player();
+		Collider enemy = Target("Enemy", 9);
+		StandIn.Hold("Fire1");
+		Strike(enemy);
+		Assert.Equal(90, enemy.GetComponent<CharacterDamage>().hitPoints);
+		Assert.Equal(new Vector3(0, 0, 5), enemy.attachedRigidbody.velocity);
+		Assert.True(Played(swish));
+		Assert.Empty(StandIn.Errors);
+	}
+
+	[Fact]
+	public void MeleeStrikeNeedsFireSparesItsOwnRootAndFriendsAndRepeatsWhenContinuous()
+	{
+		GameObject player = Player();
+		Collider enemy = Target("Enemy", 9), friend = Target("Friend", 8), own = Target("Own", 8, player);
+		Strike(enemy);
+		Assert.Equal(100, enemy.GetComponent<CharacterDamage>().hitPoints);
+		StandIn.Hold("Fire1");
+		Strike(own);
+		Assert.Equal(0, Times(swish));
+		Strike(friend);
+		Assert.Equal(100, friend.GetComponent<CharacterDamage>().hitPoints);
+		Assert.Equal(1, Times(swish));
+		knife.strikeFriends = true;
+		Strike(friend);
+		Assert.Equal(90, friend.GetComponent<CharacterDamage>().hitPoints);
+
+		knife.continuous = true;
+		Strike(enemy);
+		for (int i = 0; i < 75; i++) { Strike(enemy, "OnTriggerStay"); StandIn.Step(); }
+		Assert.Equal(80, enemy.GetComponent<CharacterDamage>().hitPoints);
+		Assert.Empty(StandIn.Errors);
+	}
+}
