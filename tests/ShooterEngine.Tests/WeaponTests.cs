@@ -22,14 +22,6 @@ public class WeaponTests : SceneTest
 	}
 
 	// Unity's serializer gives a script's unset public arrays empty arrays.
-	static T Script<T>(GameObject go) where T : Component
-	{
-		T c = go.Add<T>();
-		foreach (var f in typeof(T).GetFields())
-			if (f.FieldType.IsArray && f.GetValue(c) == null) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
-		return c;
-	}
-
 	static GameObject Box(float x, float y, float z, string tag = "Untagged")
 	{
 		GameObject go = New(tag, typeof(BoxCollider)).At(x, y, z);
@@ -41,7 +33,7 @@ public class WeaponTests : SceneTest
 	{
 		GameObject go = New("Bullet").At(x, y, 0);
 		go.transform.rotation = Quaternion.Euler(0, yaw, 0);
-		return Script<Bullet>(go);
+		return go.Add<Bullet>();
 	}
 
 	static GameObject[] Clones(GameObject prefab)
