@@ -3,7 +3,6 @@ using Xunit;
 
 public class AudioTests : SceneTest
 {
-	static void Send(Component c, string message, object arg = null) { c.SendMessage(message, arg, SendMessageOptions.RequireReceiver); }
 
 	[Fact]
 	public void AmbienceRandomSoundPlaysRandomClipsOneAfterAnother()

@@ -50,7 +50,7 @@ public class LevelFlowTests : SceneTest
 		StandIn.Step();
 	}
 
-	static void Press(string button)
+	static void PressAndHold(string button)
 	{
 		StandIn.Release(button); StandIn.Hold(button); StandIn.Step();
 	}
@@ -158,7 +158,7 @@ public class LevelFlowTests : SceneTest
 		New("Game Over", typeof(GameOver));
 		StandIn.Step();
 		Assert.Contains("Game Over", StandIn.Labels);
-		Press("space");
+		PressAndHold("space");
 		Assert.Equal("StartMenu", Application.loadedLevelName);
 		Assert.True(status == null);
 		Assert.Empty(StandIn.Errors);
@@ -177,7 +177,7 @@ public class LevelFlowTests : SceneTest
 		Assert.Contains("Enemies Killed: 3 from 4", StandIn.Labels);
 		Assert.Contains("Level Time: 01:15", StandIn.Labels);
 		Assert.Contains("Total Score: 1200", StandIn.Labels);
-		Press("return");
+		PressAndHold("return");
 		StandIn.Run(2.1f);
 		Assert.Equal("Level02", Application.loadedLevelName);
 		Assert.True(status != null);
@@ -197,7 +197,7 @@ public class LevelFlowTests : SceneTest
 		Assert.Contains("Total Game Time: 01:02:05", StandIn.Labels);
 		Assert.Equal("10:00:00", score.TimeConverter(36000));
 		Assert.False(score.progressBarGUI.enabled);
-		Press("return");
+		PressAndHold("return");
 		Assert.Contains("Loaded 100%", StandIn.Labels);
 		Assert.True(score.progressBarGUI.enabled);
 		Assert.True(status == null);
@@ -251,7 +251,7 @@ public class LevelFlowTests : SceneTest
 		key.doorObject = door; key.openSound = Clip("beep");
 		StandIn.Step();
 
-		Press("Action");
+		PressAndHold("Action");
 		Assert.Contains("Blue access card used", StandIn.Labels);
 		Assert.True(Played(key.openSound));
 		StandIn.Run(0.6f);
@@ -280,7 +280,7 @@ public class LevelFlowTests : SceneTest
 		}
 		StandIn.Step();
 
-		Press("Action");
+		PressAndHold("Action");
 		Assert.Contains("Red access card required", StandIn.Labels);
 		Assert.Equal(1, probe.count);
 		Assert.True(Played(locked));
@@ -289,7 +289,7 @@ public class LevelFlowTests : SceneTest
 		Assert.True(gate.active);
 
 		fps.hasThirdKey = true;
-		Press("Action");
+		PressAndHold("Action");
 		Assert.Contains("Red access card used", StandIn.Labels);
 		StandIn.Run(1);
 		Assert.False(doors[2].active);
@@ -310,7 +310,7 @@ public class LevelFlowTests : SceneTest
 		trigger.actionDelay = 0.5f;
 		StandIn.Step();
 
-		Press("Action");
+		PressAndHold("Action");
 		Assert.True(Played(trigger.triggerSound));
 		Assert.False(music.audio.isPlaying);
 		StandIn.Run(0.6f);
@@ -338,7 +338,7 @@ public class LevelFlowTests : SceneTest
 		Enter(collide, player);
 		Enter(collide, player);
 		Assert.False(a.active);
-		Press("Action");
+		PressAndHold("Action");
 		Assert.True(b.active);
 		StandIn.Run(0.5f);
 		Assert.True(c.active && d.active);

@@ -6,8 +6,6 @@ public class MiscTests : SceneTest
 {
 	class FireProbe : MonoBehaviour { public int shots; void Fire() { shots++; } }
 
-	static void Send(Component c, string message, object arg = null) { c.SendMessage(message, arg, SendMessageOptions.RequireReceiver); }
-	static void Press(string key) { StandIn.Hold(key); StandIn.Step(); StandIn.Release(key); }
 	static GameObject[] Clones(string name) { return Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().Where(g => g.name == name + "(Clone)").ToArray(); }
 	static void Near(Vector3 expected, Vector3 actual) { Assert.True(Vector3.Distance(expected, actual) < 0.01f, expected + " != " + actual); }
 

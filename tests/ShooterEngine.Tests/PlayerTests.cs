@@ -168,7 +168,7 @@ public class PlayerTests : SceneTest
 	{
 		var g = Arsenal();
 		StandIn.Run(0.2f);
-		StandIn.Hold("SwitchWeapon"); StandIn.Step(); StandIn.Release("SwitchWeapon");
+		Press("SwitchWeapon");
 		Assert.Equal(2, player.currentWeapon);
 		Assert.True(g[2].gameObject.active); Assert.False(g[1].gameObject.active);
 		Assert.True(mesh.IsPlaying("change")); Assert.True(FPSAnimation.busy);
@@ -193,7 +193,7 @@ public class PlayerTests : SceneTest
 		Assert.True(cam.transform.localPosition.y > 0.61f);
 		Assert.True(mesh.IsPlaying("walk1"));
 		StandIn.SetAxis("Vertical", 0); StandIn.SetAxis("Mouse Y", 10); StandIn.Step(); StandIn.SetAxis("Mouse Y", 0);
-		StandIn.Hold("DownSight"); StandIn.Step(); StandIn.Release("DownSight"); StandIn.Run(0.4f);
+		Press("DownSight"); StandIn.Run(0.4f);
 		Assert.True(anim.aim); Assert.True(mesh.IsPlaying("standAim1"));
 		Assert.Equal(1, cross.color.a, 3);
 		Assert.True(gun.GetComponent<AimWeapons>().on);
@@ -213,7 +213,7 @@ public class PlayerTests : SceneTest
 		StandIn.SetAxis("Vertical", 1); StandIn.Run(0.5f); StandIn.SetAxis("Vertical", 0);
 		Assert.True(root.transform.position.z > 0.5f);
 		StandIn.SetAxis("Mouse X", 10); StandIn.Step(); StandIn.SetAxis("Mouse X", 0);
-		StandIn.Hold("Fire2"); StandIn.Step(); StandIn.Release("Fire2"); StandIn.Run(0.4f);
+		Press("Fire2"); StandIn.Run(0.4f);
 		Assert.True(pa.aim); Assert.True(mesh.IsPlaying("aiming1"));
 		Assert.True(Vector3.Angle(root.transform.forward, cam.transform.forward) < 1 && cam.transform.forward.x > 0.5f);
 		Assert.Equal(1, cross.color.a, 3);
@@ -263,7 +263,7 @@ public class PlayerTests : SceneTest
 		Fps();
 		var pad = New("Pad", typeof(BoxCollider), typeof(AudioSource), typeof(Jumppad)).At(5, 0, 0);
 		pad.Get<Jumppad>().trampoline = false; pad.audio.clip = Clip("boing");
-		StandIn.Step(); StandIn.Hold("Jump"); StandIn.Step(); StandIn.Release("Jump");
+		StandIn.Step(); Press("Jump");
 		Assert.True(ctl.jumping); Assert.True(mesh.IsPlaying("jump"));
 		StandIn.Run(0.2f);
 		Assert.True(root.transform.position.y > 1.5f);
@@ -293,7 +293,7 @@ public class PlayerTests : SceneTest
 		New("Pause").Add<cg>().pauseFilterEffect = "PauseBlur";
 		StandIn.Step();
 		Assert.True(Screen.lockCursor);
-		StandIn.Hold("escape"); StandIn.Step(); StandIn.Release("escape");
+		Press("escape");
 		Assert.Equal(0, Time.timeScale); Assert.False(Screen.lockCursor); Assert.True(blur.enabled);
 		StandIn.Step(); StandIn.Hold("escape"); StandIn.Step();
 		Assert.Equal(1, Time.timeScale); Assert.True(Screen.lockCursor); Assert.False(blur.enabled);
@@ -309,7 +309,7 @@ public class PlayerTests : SceneTest
 		Assert.True(mesh.IsPlaying("idle"));
 		StandIn.Hold("left shift"); StandIn.Step();
 		Assert.Equal(4, ctl.groundSpeed, 3);
-		StandIn.Hold("Crouch"); StandIn.Step(); StandIn.Release("Crouch"); StandIn.Run(1);
+		Press("Crouch"); StandIn.Run(1);
 		Assert.Equal(1, capsule.height); Assert.Equal(-0.5f, capsule.center.y);
 		Assert.Equal(4 * 0.9f, ctl.groundSpeed, 3);
 		Assert.Equal(0, arms.transform.localPosition.y, 1);

@@ -20,6 +20,8 @@ public abstract class SceneTest
 		return go;
 	}
 
+	protected static void Send(Component c, string message, object arg = null) { c.SendMessage(message, arg, SendMessageOptions.RequireReceiver); }
+	protected static void Press(string key) { StandIn.Hold(key); StandIn.Step(); StandIn.Release(key); }
 	protected static AudioClip Clip(string name, float length = 1) { return new AudioClip(name, length); }
 	protected static bool Played(AudioClip clip) { return StandIn.ClipsPlayed.Contains(clip); }
 }
