@@ -12,8 +12,6 @@ public class AITests : SceneTest
 		void WeaponChanged() { changed++; }
 	}
 
-	static void Ground() { New("Ground").At(0, -0.5f, 0).Add<BoxCollider>().size = new Vector3(200, 1, 200); }
-
 	static void Wall(float x, float z) { New("Wall").At(x, 1, z).Add<BoxCollider>().size = new Vector3(3, 4, 0.5f); }
 
 	static GameObject Target(string tag, float x, float z)
@@ -83,10 +81,10 @@ public class AITests : SceneTest
 
 		var motor = go.Get<CharacterMotor>();
 		motor.desiredMovementDirection = Vector3.forward;
-		anim.SendMessage("SetSpeed", 0.05f, SendMessageOptions.RequireReceiver);
+		Send(anim, "SetSpeed", 0.05f);
 		Assert.Equal(Vector3.zero, motor.desiredMovementDirection);
 
-		anim.SendMessage("Reloading", 1f, SendMessageOptions.RequireReceiver);
+		Send(anim, "Reloading", 1f);
 		Assert.True(a.IsPlaying("reload1"));
 		StandIn.Run(1.1f);
 		Assert.False(a.IsPlaying("reload1"));

@@ -20,7 +20,7 @@ public class LevelFlowTests : SceneTest
 		Assert.Equal(1, GameStatus.enemiesOnLevel);
 		Assert.False(goal.active);
 		var spawned = (CharacterDamage)Object.FindObjectOfType(typeof(CharacterDamage));
-		spawned.SendMessage("ApplyDamage", 100f, SendMessageOptions.RequireReceiver);
+		Send(spawned, "ApplyDamage", 100f);
 		StandIn.Run(0.1f);
 
 		Assert.True(spawned == null);
@@ -46,7 +46,7 @@ public class LevelFlowTests : SceneTest
 
 	static void Enter(Component c, GameObject other)
 	{
-		c.SendMessage("OnTriggerEnter", other.Get<Collider>(), SendMessageOptions.RequireReceiver);
+		Send(c, "OnTriggerEnter", other.Get<Collider>());
 		StandIn.Step();
 	}
 

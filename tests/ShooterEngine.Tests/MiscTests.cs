@@ -6,18 +6,6 @@ public class MiscTests : SceneTest
 {
 	class FireProbe : MonoBehaviour { public int shots; void Fire() { shots++; } }
 
-	static GameObject[] Clones(string name) { return Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().Where(g => g.name == name + "(Clone)").ToArray(); }
-	static void Near(Vector3 expected, Vector3 actual) { Assert.True(Vector3.Distance(expected, actual) < 0.01f, expected + " != " + actual); }
-
-	static GameObject Ground(string tag = "Untagged")
-	{
-		var ground = New("Ground", typeof(BoxCollider)).At(0, -0.5f, 0);
-		ground.Get<BoxCollider>().size = new Vector3(100, 1, 100);
-		ground.layer = 8;
-		ground.tag = tag;
-		return ground;
-	}
-
 	static FootPrints AddFootPrints(GameObject body)
 	{
 		var fp = body.Add<FootPrints>();
@@ -39,7 +27,7 @@ public class MiscTests : SceneTest
 	// A character walking at 2.5 on wooden ground, a step every 0.28 s, feet 0.1 above the ground.
 	static FootPrints Walker(out GameObject ground)
 	{
-		ground = Ground("Wood");
+		ground = Ground("Wood", 8);
 		var body = New("Walker", typeof(Rigidbody), typeof(CapsuleCollider), typeof(AudioSource), typeof(LegController)).At(0, 1, 0);
 		body.Get<LegController>().legs = new[] { new LegInfo { ankle = Foot(body, -0.2f) }, new LegInfo { ankle = Foot(body, 0.2f) } };
 		body.Add<LegAnimator>();
@@ -83,7 +71,7 @@ public class MiscTests : SceneTest
 	[Fact]
 	public void FootPrintsFollowTheFirstPersonFootPrintMessages()
 	{
-		Ground("Wood");
+		Ground("Wood", 8);
 		New("Pause").Add<cg>();
 		var player = New("Player", typeof(Rigidbody), typeof(CapsuleCollider), typeof(AudioSource), typeof(FPSController), typeof(FPSPlayer)).At(0, 1, 0);
 		MainCamera(0, 1.8f, 0).Under(player).Add<FPSCamera>();
@@ -280,7 +268,7 @@ public class MiscTests : SceneTest
 	{
 		New("Game Status").Add<GameStatus>();
 		GameStatus.projectors = 0;
-		Ground();
+		Ground("Untagged", 8);
 		BloodPool bleeder = Bleeder(0);
 		bleeder.bloodPoolOrigin.velocity = new Vector3(1, 0, 0);
 		StandIn.Run(3);

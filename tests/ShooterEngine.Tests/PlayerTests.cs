@@ -26,7 +26,7 @@ public class PlayerTests : SceneTest
 
 	void Common()
 	{
-		New("Ground", typeof(BoxCollider)).At(0, -0.5f, 0).Get<BoxCollider>().size = new Vector3(200, 1, 200);
+		Ground();
 		New("Pause").Add<cg>().pauseFilterEffect = "PauseBlur";
 		cross = New("Crosshair", typeof(GUITexture), typeof(FadeGUITexture)).Get<GUITexture>();
 	}
@@ -123,14 +123,14 @@ public class PlayerTests : SceneTest
 		var kept = New("Kept", typeof(BoxCollider), typeof(PlayerSpeechTrigger)).Get<PlayerSpeechTrigger>();
 		once.soundIndex = 1; once.delay = 0.5f; kept.deleteAfterUse = false;
 		StandIn.Step();
-		once.SendMessage("OnTriggerEnter", cross.gameObject.AddComponent(typeof(BoxCollider)), SendMessageOptions.RequireReceiver);
-		once.SendMessage("OnTriggerEnter", root.Get<Collider>(), SendMessageOptions.RequireReceiver);
+		Send(once, "OnTriggerEnter", cross.gameObject.AddComponent(typeof(BoxCollider)));
+		Send(once, "OnTriggerEnter", root.Get<Collider>());
 		StandIn.Run(0.4f);
 		Assert.Empty(StandIn.ClipsPlayed);
 		StandIn.Run(0.2f);
 		Assert.Equal(new[] { b }, StandIn.ClipsPlayed);
 		Assert.True(once == null);
-		for (int i = 0; i < 2; i++) { kept.SendMessage("OnTriggerEnter", root.Get<Collider>(), SendMessageOptions.RequireReceiver); StandIn.Run(1.1f); }
+		for (int i = 0; i < 2; i++) { Send(kept, "OnTriggerEnter", root.Get<Collider>()); StandIn.Run(1.1f); }
 		Assert.Equal(new[] { b, a }, StandIn.ClipsPlayed);
 		Assert.True(kept != null);
 		Assert.Empty(StandIn.Errors);
@@ -269,17 +269,17 @@ public class PlayerTests : SceneTest
 		Assert.True(root.transform.position.y > 1.5f);
 		StandIn.Run(1);
 		Assert.False(ctl.jumping); Assert.True(ctl.grounded); Assert.False(mesh.IsPlaying("jump"));
-		pad.Get<Jumppad>().SendMessage("OnTriggerEnter", root.Get<Collider>(), SendMessageOptions.RequireReceiver);
+		Send(pad.Get<Jumppad>(), "OnTriggerEnter", root.Get<Collider>());
 		Assert.True(ctl.superJump); Assert.True(Played(pad.audio.clip));
 		StandIn.Run(0.4f);
 		Assert.True(root.transform.position.y > 3);
 		StandIn.Run(1.5f);
 		Assert.False(ctl.jumping); Assert.InRange(root.transform.position.y, 0.5f, 1.1f);
 		var ladder = New("Ladder", typeof(BoxCollider)); ladder.active = false; ladder.Add<Ladder>().ladderTop = New("Top"); ladder.active = true;
-		ctl.SendMessage("OnTriggerEnter", ladder.Get<Collider>(), SendMessageOptions.RequireReceiver);
+		Send(ctl, "OnTriggerEnter", ladder.Get<Collider>());
 		StandIn.SetAxis("Vertical", 1); StandIn.Run(0.5f);
 		Assert.True(ctl.ladderClimbing); Assert.True(root.transform.position.y > 2);
-		ctl.SendMessage("OnTriggerExit", ladder.Get<Collider>(), SendMessageOptions.RequireReceiver);
+		Send(ctl, "OnTriggerExit", ladder.Get<Collider>());
 		StandIn.Run(1);
 		Assert.False(ctl.ladderClimbing); Assert.True(ctl.grounded);
 		Assert.Empty(StandIn.Errors);
@@ -315,7 +315,7 @@ public class PlayerTests : SceneTest
 		Assert.Equal(0, arms.transform.localPosition.y, 1);
 		Assert.False(mesh.IsPlaying("idle"));
 		StandIn.Hold("Crouch"); StandIn.Step();
-		player.SendMessage("DeactivateBomb", 1f, SendMessageOptions.RequireReceiver);
+		Send(player, "DeactivateBomb", 1f);
 		Assert.True(FPSAnimation.busy); Assert.Equal(1, capsule.height);
 		StandIn.Run(1.1f);
 		Assert.False(FPSAnimation.busy); Assert.Equal(2, capsule.height);

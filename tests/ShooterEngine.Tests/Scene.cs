@@ -1,5 +1,8 @@
 using System;
+using System.Linq;
 using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
 
 /// <summary>Each test starts on an empty stand-in scene, as a fresh level would.</summary>
 public abstract class SceneTest
@@ -20,6 +23,27 @@ public abstract class SceneTest
 		return go;
 	}
 
+	protected static GameObject Ground(string tag = "Untagged", int layer = 0)
+	{
+		GameObject ground = New("Ground").At(0, -0.5f, 0);
+		ground.Add<BoxCollider>().size = new Vector3(200, 1, 200);
+		ground.tag = tag;
+		ground.layer = layer;
+		return ground;
+	}
+
+	// A box collider named and tagged as given.
+	protected static GameObject Box(string tag, float x, float y, float z, float size = 1)
+	{
+		GameObject go = New(tag).At(x, y, z);
+		go.Add<BoxCollider>().size = new Vector3(size, size, size);
+		go.tag = tag;
+		return go;
+	}
+
+	protected static GameObject[] Clones(string name) { return Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().Where(g => g.name == name + "(Clone)").ToArray(); }
+	protected static void Near(Vector3 expected, Vector3 actual) { Assert.True(Vector3.Distance(expected, actual) < 0.01f, expected + " != " + actual); }
+	protected static int Times(AudioClip clip) { return StandIn.ClipsPlayed.Count(c => c == clip); }
 	protected static void Send(Component c, string message, object arg = null) { c.SendMessage(message, arg, SendMessageOptions.RequireReceiver); }
 	protected static void Press(string key) { StandIn.Hold(key); StandIn.Step(); StandIn.Release(key); }
 	protected static AudioClip Clip(string name, float length = 1) { return new AudioClip(name, length); }

@@ -13,16 +13,10 @@ public class SmallKitTests : SceneTest
 
 	static Transform Bullet(string name) { return Prefab(name, typeof(Rigidbody)).transform; }
 	static Rigidbody[] Shots(string name) { return Object.FindObjectsOfType(typeof(Rigidbody)).Cast<Rigidbody>().Where(r => r.name == name + "(Clone)").ToArray(); }
-	static GameObject Box(string name, float x, float y, float z, float size = 1)
-	{
-		var go = New(name).At(x, y, z);
-		go.Add<BoxCollider>().size = new Vector3(size, size, size);
-		return go;
-	}
 	static void Hit(Component target, string bullet, int times = 1)
 	{
 		var b = New(bullet, typeof(Rigidbody));
-		for (int i = 0; i < times; i++) target.SendMessage("OnCollisionEnter", new Collision(b, Vector3.forward), SendMessageOptions.RequireReceiver);
+		for (int i = 0; i < times; i++) Send(target, "OnCollisionEnter", new Collision(b, Vector3.forward));
 	}
 	static Animation Anim(GameObject go, params string[] clips)
 	{

@@ -21,27 +21,12 @@ public class WeaponTests : SceneTest
 		void Update() { if (pull) SendMessage("Fire", SendMessageOptions.RequireReceiver); }
 	}
 
-	// Unity's serializer gives a script's unset public arrays empty arrays.
-	static GameObject Box(float x, float y, float z, string tag = "Untagged")
-	{
-		GameObject go = New(tag, typeof(BoxCollider)).At(x, y, z);
-		go.tag = tag;
-		return go;
-	}
-
 	static Bullet Shot(float x, float y, float yaw = 0)
 	{
 		GameObject go = New("Bullet").At(x, y, 0);
 		go.transform.rotation = Quaternion.Euler(0, yaw, 0);
 		return go.Add<Bullet>();
 	}
-
-	static GameObject[] Clones(GameObject prefab)
-	{
-		return ((GameObject[])Object.FindObjectsOfType(typeof(GameObject))).Where(g => g.name == prefab.name + "(Clone)").ToArray();
-	}
-
-	static int Times(AudioClip clip) { return StandIn.ClipsPlayed.Count(c => c == clip); }
 
 	[Fact]
 	public void CameraAimTargetsPlacesTargetsAlongTheForwardRay()
@@ -51,7 +36,7 @@ public class WeaponTests : SceneTest
 		cat.angleFrom = cat.distanceFrom = gun.transform;
 		cat.aimTarget = aim.transform;
 		cat.fixedTarget = fix.transform;
-		GameObject wall = Box(0, 0, 10.5f);
+		GameObject wall = Box("Untagged", 0, 0, 10.5f);
 
 		StandIn.Step();
 		Assert.Equal(new Vector3(0, 0, 10), aim.transform.position);
@@ -73,7 +58,7 @@ public class WeaponTests : SceneTest
 	{
 		GameObject impact = Prefab("Impact"), hole = Prefab("Hole");
 		AudioClip sound = Clip("concrete");
-		GameObject wall = Box(0, 0, 5.5f, "Concrete");
+		GameObject wall = Box("Concrete", 0, 0, 5.5f);
 		var health = wall.Add<DamageReceiver>();
 		var body = wall.Add<Rigidbody>();
 		Bullet b = Shot(0, 0);
@@ -85,8 +70,8 @@ public class WeaponTests : SceneTest
 		Assert.True(b == null);
 		Assert.Equal(80, health.hitPoints);
 		Assert.Equal(new Vector3(0, 0, 10), body.velocity);
-		Assert.Equal(new Vector3(0, 0, 5), Clones(impact)[0].transform.position);
-		Assert.Equal(wall.transform, Clones(hole)[0].transform.parent);
+		Assert.Equal(new Vector3(0, 0, 5), Clones(impact.name)[0].transform.position);
+		Assert.Equal(wall.transform, Clones(hole.name)[0].transform.parent);
 		Assert.True(Played(sound));
 		Assert.Empty(StandIn.Errors);
 	}
@@ -96,9 +81,9 @@ public class WeaponTests : SceneTest
 	{
 		GameObject crack = Prefab("Crack"), splash = Prefab("Splash");
 		AudioClip glassSound = Clip("glass"), waterSound = Clip("water");
-		GameObject glass = Box(0, 0, 5, "Glass"), pane = Box(0, 20, 5, "Glass");
-		Box(0, 10, 5, "Water");
-		DamageReceiver[] walls = { Box(0, 0, 20).Add<DamageReceiver>(), Box(0, 10, 20).Add<DamageReceiver>(), Box(0, 20, 20).Add<DamageReceiver>() };
+		GameObject glass = Box("Glass", 0, 0, 5), pane = Box("Glass", 0, 20, 5);
+		Box("Water", 0, 10, 5);
+		DamageReceiver[] walls = { Box("Untagged", 0, 0, 20).Add<DamageReceiver>(), Box("Untagged", 0, 10, 20).Add<DamageReceiver>(), Box("Untagged", 0, 20, 20).Add<DamageReceiver>() };
 		Bullet b = Shot(0, 0), w = Shot(0, 10), stopped = Shot(0, 20);
 		b.bulletGlassHole = stopped.bulletGlassHole = new[] { crack };
 		b.bulletGlassSound = new[] { glassSound };
@@ -111,10 +96,10 @@ public class WeaponTests : SceneTest
 		Assert.Equal(80, walls[1].hitPoints);
 		Assert.Equal(100, walls[2].hitPoints);
 		Assert.True(stopped == null);
-		Assert.Contains(Clones(crack), c => c.transform.parent == glass.transform);
-		Assert.Contains(Clones(crack), c => c.transform.parent == pane.transform);
+		Assert.Contains(Clones(crack.name), c => c.transform.parent == glass.transform);
+		Assert.Contains(Clones(crack.name), c => c.transform.parent == pane.transform);
 		Assert.True(Played(glassSound) && Played(waterSound));
-		Assert.NotEmpty(Clones(splash));
+		Assert.NotEmpty(Clones(splash.name));
 		Assert.Empty(StandIn.Errors);
 	}
 
@@ -124,7 +109,7 @@ public class WeaponTests : SceneTest
 		StandIn.Reset(1);
 		GameStatus.projectorsAllowed = true;
 		GameStatus.projectors = 0;
-		GameObject glancing = Box(0, 0, 3.5f, "Metal"), straight = Box(0, 10, 3.5f, "Metal"), enemy = Box(0, 20, 3.5f, "Enemy");
+		GameObject glancing = Box("Metal", 0, 0, 3.5f), straight = Box("Metal", 0, 10, 3.5f), enemy = Box("Enemy", 0, 20, 3.5f);
 		glancing.Get<BoxCollider>().size = new Vector3(20, 1, 1);
 		DamageReceiver g = glancing.Add<DamageReceiver>(), s = straight.Add<DamageReceiver>();
 		var flesh = enemy.Add<CharacterDamage>();
@@ -139,9 +124,9 @@ public class WeaponTests : SceneTest
 		Assert.Equal(80, s.hitPoints);
 		Assert.True(stopped == null);
 		Assert.Equal(80, flesh.hitPoints);
-		Assert.Single(Clones(splat));
+		Assert.Single(Clones(splat.name));
 		Assert.Equal(1, GameStatus.projectors);
-		Assert.Equal(enemy.transform, Clones(blood)[0].transform.parent);
+		Assert.Equal(enemy.transform, Clones(blood.name)[0].transform.parent);
 		StandIn.Run(3.1f);
 		Assert.True(lost == null && ricochet == null);
 		Assert.Empty(StandIn.Errors);
@@ -198,7 +183,7 @@ public class WeaponTests : SceneTest
 		Assert.False(Played(far));
 		Assert.Equal(27, gun.GetBulletsLeft());
 		Assert.Equal(20, gun.GetClips());
-		gun.SendMessage("ShowOptics", SendMessageOptions.RequireReceiver);
+		Send(gun, "ShowOptics");
 		Assert.True(gun.inScope);
 		Assert.Empty(StandIn.Errors);
 	}
@@ -271,14 +256,14 @@ public class WeaponTests : SceneTest
 	[Fact]
 	public void DetonatorDamageHurtsAndPushesByDistanceWithinItsRadius()
 	{
-		GameObject barrel = Box(3, 0, 0);
+		GameObject barrel = Box("Untagged", 3, 0, 0);
 		var prop = barrel.Add<DamageReceiver>();
 		prop.hitPoints = 200;
 		var body = barrel.Add<Rigidbody>();
 		GameObject enemy = New("Enemy", typeof(CharacterDamage));
 		enemy.Get<CharacterDamage>().isEnemy = false;
-		Box(0, 0, -1.5f).Under(enemy);
-		var farAway = Box(10, 0, 0).Add<DamageReceiver>();
+		Box("Untagged", 0, 0, -1.5f).Under(enemy);
+		var farAway = Box("Untagged", 10, 0, 0).Add<DamageReceiver>();
 		New("Explosion").Add<DetonatorDamage>();
 
 		StandIn.Step();
@@ -292,9 +277,9 @@ public class WeaponTests : SceneTest
 	[Fact]
 	public void DetonatorDamageCheckVisibilityHurtsLessBehindObstacles()
 	{
-		GameObject seen = Box(3, 0, 0), hidden = Box(-3, 0, 0);
+		GameObject seen = Box("Untagged", 3, 0, 0), hidden = Box("Untagged", -3, 0, 0);
 		seen.layer = hidden.layer = 8;
-		Box(-1.5f, 0, 0).Get<BoxCollider>().size = new Vector3(0.5f, 4, 4);
+		Box("Untagged", -1.5f, 0, 0).Get<BoxCollider>().size = new Vector3(0.5f, 4, 4);
 		DamageReceiver a = seen.Add<DamageReceiver>(), b = hidden.Add<DamageReceiver>();
 		a.hitPoints = b.hitPoints = 1000;
 		Rigidbody ra = seen.Add<Rigidbody>(), rb = hidden.Add<Rigidbody>();
@@ -315,10 +300,10 @@ public class WeaponTests : SceneTest
 		var hull = New("Hull", typeof(AudioSource)).Add<EmptyHull>();
 		hull.audio.clip = clink;
 		hull.life = 1;
-		GameObject floor = Box(0, -1, 0);
+		GameObject floor = Box("Untagged", 0, -1, 0);
 		StandIn.Step();
-		hull.SendMessage("OnCollisionEnter", new Collision(floor, new Vector3(0, 3, 0)), SendMessageOptions.RequireReceiver);
-		hull.SendMessage("OnCollisionEnter", new Collision(floor, new Vector3(0, 1, 0)), SendMessageOptions.RequireReceiver);
+		Send(hull, "OnCollisionEnter", new Collision(floor, new Vector3(0, 3, 0)));
+		Send(hull, "OnCollisionEnter", new Collision(floor, new Vector3(0, 1, 0)));
 		Assert.Equal(1, Times(clink));
 		StandIn.Run(1.1f);
 		Assert.True(hull == null);
@@ -331,7 +316,7 @@ public class WeaponTests : SceneTest
 		GameObject weapon = New("Weapon").At(0, 1, 0);
 		var line = weapon.Add<LineRenderer>();
 		weapon.Add<LaserSight>().lineRenderer = line;
-		GameObject wall = Box(0, 1, 10.5f);
+		GameObject wall = Box("Untagged", 0, 1, 10.5f);
 
 		StandIn.Step();
 		Assert.Equal(new Vector3(0, 1, 0), line.GetPosition(0));
@@ -373,7 +358,7 @@ public class WeaponTests : SceneTest
 		return go.Add<BoxCollider>();
 	}
 
-	void Strike(Collider c, string message = "OnTriggerEnter") { knife.SendMessage(message, c, SendMessageOptions.RequireReceiver); }
+	void Strike(Collider c, string message = "OnTriggerEnter") { Send(knife, message, c); }
 
 	GameObject Player()
 	{
