@@ -328,7 +328,8 @@ public class LevelFlowTests : SceneTest
 		On(ActionType.SetInactive, b, TriggerType.ActionKey).gameObject.At(5, 0, 0);
 		On(ActionType.SetInactive, c, TriggerType.fromStart).fromStartDelay = 1;
 		On(ActionType.SetInactive, d, TriggerType.onDamage);
-		var detonate = On(ActionType.SetInactive, e, TriggerType.onDetonate);
+		GameObject barrel = On(ActionType.SetInactive, e, TriggerType.onDetonate).gameObject.At(20, 0, 0);
+		barrel.Add<BoxCollider>(); barrel.Add<DamageReceiver>();
 		GameObject damage = New("Damage"), damage2 = New("Damage");
 		damage.tag = damage2.tag = "Damage";
 		StandIn.Step();
@@ -346,9 +347,10 @@ public class LevelFlowTests : SceneTest
 		StandIn.Run(0.6f);
 		Assert.False(c.active || d.active);
 		Assert.True(e.active);
-		detonate.SendMessage("Detonate");
-		StandIn.Step();
+		New("Blast").At(20, 0, 0).Add<DetonatorDamage>();
+		StandIn.Run(0.1f);
 		Assert.False(e.active);
+		Assert.True(barrel == null);
 		Assert.Empty(StandIn.Errors);
 	}
 

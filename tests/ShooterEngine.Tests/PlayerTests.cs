@@ -185,7 +185,8 @@ public class PlayerTests : SceneTest
 	{
 		Fps();
 		var gun = player.weapon[1].transform;
-		New("Wall", typeof(BoxCollider)).At(0, 0, 5).Get<BoxCollider>().size = new Vector3(10, 10, 1);
+		GameObject wall = New("Wall", typeof(BoxCollider)).At(0, 0, 5);
+		wall.Get<BoxCollider>().size = new Vector3(10, 10, 1);
 		StandIn.Step();
 		Assert.Equal(4 * 0.7f, ctl.groundSpeed, 3);
 		StandIn.SetAxis("Vertical", 1); StandIn.Run(0.2f);
@@ -201,6 +202,10 @@ public class PlayerTests : SceneTest
 		StandIn.Hold("Fire1"); StandIn.Run(0.1f);
 		Assert.True(anim.shoot); Assert.True(mesh.IsPlaying("standShoot1"));
 		Assert.NotEmpty(GameObject.FindGameObjectsWithTag("Bullet"));
+		StandIn.Release("Fire1");
+		wall.transform.position = cam.transform.position + new Vector3(0, 0, 1.2f);
+		StandIn.Hold("Zoom"); StandIn.Run(0.2f);
+		Assert.False(FPSCamera.downSight);
 		Assert.Empty(StandIn.Errors);
 	}
 
@@ -221,6 +226,10 @@ public class PlayerTests : SceneTest
 		StandIn.Hold("Fire1"); StandIn.Run(0.1f);
 		Assert.True(pa.shoot); Assert.True(mesh.IsPlaying("shoot1"));
 		Assert.NotEmpty(GameObject.FindGameObjectsWithTag("Bullet"));
+		StandIn.Release("Fire1"); StandIn.Hold("Zoom"); StandIn.Run(0.2f);
+		Assert.True(OrbitCamera.downSight);
+		StandIn.Release("Zoom"); StandIn.Step();
+		Assert.False(OrbitCamera.downSight);
 		Assert.Empty(StandIn.Errors);
 	}
 

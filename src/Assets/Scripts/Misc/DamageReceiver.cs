@@ -33,6 +33,11 @@ public class DamageReceiver : MonoBehaviour {
 			GameStatus.bossesKilled = GameStatus.bossesKilled + 1;
 		if (explosion != null)
 			Instantiate(explosion, transform.position, transform.rotation);
-		Destroy(gameObject);
+		// an onDetonate Trigger on this object carries out its action before the object is gone
+		Trigger trigger = (Trigger)GetComponent(typeof(Trigger));
+		if (trigger != null && trigger.triggerType == TriggerType.onDetonate)
+			Destroy(gameObject, trigger.actionDelay + Time.deltaTime);
+		else
+			Destroy(gameObject);
 	}
 }

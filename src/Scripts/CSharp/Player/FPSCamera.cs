@@ -54,8 +54,11 @@ public class FPSCamera : MonoBehaviour {
 			transform.localPosition = restPosition;
 		}
 
-		// Down sight
-		downSight = Input.GetButton("Zoom") && player.currentWeapon != 0;
+		// Down sight: set when Zoom is pressed, cleared when it is released; FPSAnimation may clear it in between
+		if (Screen.lockCursor && Input.GetButtonDown("Zoom") && player.currentWeapon != 0)
+			downSight = true;
+		else if (Input.GetButtonUp("Zoom"))
+			downSight = false;
 		if (downSight != opticsShown)
 		{
 			opticsShown = downSight;

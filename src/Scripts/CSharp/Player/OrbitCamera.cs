@@ -15,11 +15,13 @@ public class OrbitCamera : MonoBehaviour {
 	public float yMaxLimit = 80.0f;
 	private float x;
 	private float y;
+	private FPSPlayer player;
 
 	public virtual void Start ()
 	{
+		player = (FPSPlayer)FindObjectOfType(typeof(FPSPlayer));
 		if (target == null)
-			target = ((FPSPlayer)FindObjectOfType(typeof(FPSPlayer))).transform;
+			target = player.transform;
 		rotation = transform.rotation;
 	}
 
@@ -34,6 +36,11 @@ public class OrbitCamera : MonoBehaviour {
 			if (y > yMaxLimit)
 				y = yMaxLimit;
 		}
+		// Down sight: set when Zoom is pressed, cleared when it is released; PlayerAnimation may clear it in between
+		if (Screen.lockCursor && Input.GetButtonDown("Zoom") && player.currentWeapon != 0)
+			downSight = true;
+		else if (Input.GetButtonUp("Zoom"))
+			downSight = false;
 		transform.rotation = Quaternion.Euler(y, x, 0);
 		transform.position = target.position + transform.rotation * new Vector3(0, 0, -distance);
 		rotation = transform.rotation;
