@@ -343,7 +343,6 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static void Log(object message) { Console.WriteLine(message); }
 		public static void LogError(object message) { StandIn.Errors.Add("" + message); Console.Error.WriteLine(message); }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
@@ -388,9 +387,7 @@ namespace UnityEngine
 			Application.platform = RuntimePlatform.LinuxPlayer;
 			Labels.Clear(); ClipsPlayed.Clear(); Errors.Clear();
 			Random.StandInReset(seed);
-			Physics.StandInReset();
 			RenderSettings.StandInReset();
-			GUI.StandInReset();
 		}
 
 		// Input held from now on, as a player would: keys ("space", "escape", "1") and buttons ("Fire1", "Jump") alike.
@@ -398,7 +395,6 @@ namespace UnityEngine
 		public static void Release(string name) { if (Input.held.Remove(name)) Input.up.Add(name); }
 		public static void SetAxis(string name, float value) { Input.axes[name] = value; }
 		public static void SetMousePosition(Vector3 position) { Input.mousePosition = position; }
-		public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
 		public static void SetPlatform(RuntimePlatform platform) { Application.platform = platform; }
 
 		/// <summary>Marks an object (with its children) as a prefab: an asset, out of the scene, only Instantiate's original.</summary>

@@ -8,8 +8,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class AddComponentMenu : Attribute
     {
-        public AddComponentMenu(string menuName) { this.menuName = menuName; }
-        internal string menuName;
+        public AddComponentMenu(string menuName) { }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -23,8 +22,8 @@ namespace UnityEngine
     public sealed class HideInInspector : Attribute { }
 
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-    public enum WrapMode { Default = 0, Once = 1, Loop = 2, ClampForever = 8 }
-    public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
+    public enum WrapMode { Once = 1, Loop = 2, ClampForever = 8 }
+    public enum QueueMode { PlayNow = 2 }
     public enum ForceMode { Force = 0, Impulse = 1 }
     [Flags] public enum CollisionFlags { None = 0, CollidedBelow = 4 }
     public enum RuntimePlatform { OSXWebPlayer = 3, WindowsWebPlayer = 5, LinuxPlayer = 13 }
@@ -202,11 +201,6 @@ namespace UnityEngine
                 (1f - (yy + zz)) * point.x + (xy - wz) * point.y + (xz + wy) * point.z,
                 (xy + wz) * point.x + (1f - (xx + zz)) * point.y + (yz - wx) * point.z,
                 (xz - wy) * point.x + (yz + wx) * point.y + (1f - (xx + yy)) * point.z);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
         }
     }
 

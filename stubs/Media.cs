@@ -179,7 +179,6 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         Vector3[] positions = new Vector3[0];
-        public int positionCount => positions.Length;
         public void SetVertexCount(int count) { System.Array.Resize(ref positions, count); }
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
         public Vector3 GetPosition(int index) { return positions[index]; }
@@ -193,12 +192,8 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        Color[] pixels;
-        public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
-        public int width { get; }
-        public int height { get; }
-        public void SetPixel(int x, int y, Color color) { pixels[y * width + x] = color; }
-        public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
+        public Texture2D(int width, int height) { }
+        public void SetPixel(int x, int y, Color color) { }
         public void Apply() { }
     }
 
@@ -235,24 +230,16 @@ namespace UnityEngine
 
     public class GUIStyle
     {
-        public string name { get; set; }
-        public static implicit operator GUIStyle(string str) { return new GUIStyle { name = str }; }
+        public static implicit operator GUIStyle(string str) { return new GUIStyle(); }
     }
 
     public class GUI
     {
-        public static GUISkin skin { get; set; }
-        public static Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
-        public static Matrix4x4 matrix { get; set; }
+        public static GUISkin skin { set { } }
+        public static Color color { set { } }
+        public static Matrix4x4 matrix { set { } }
 
         public static void Label(Rect position, string text, GUIStyle style) { StandIn.LogLabel(text); }
-
-        internal static void StandInReset()
-        {
-            skin = null;
-            color = new Color(1f, 1f, 1f, 1f);
-            matrix = default(Matrix4x4);
-        }
     }
 
     public class GUILayout

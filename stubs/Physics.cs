@@ -9,7 +9,6 @@ namespace UnityEngine
 {
 	public class Collider : Component
 	{
-		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
 
 		public Rigidbody attachedRigidbody
@@ -70,10 +69,8 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = new Vector3(1, 1, 1);
 
-		internal override Vector3 BoxCenter { get { return transform.position + center; } }
 		internal override Vector3 BoxHalfExtents { get { return size * 0.5f; } }
 	}
 
@@ -125,7 +122,6 @@ namespace UnityEngine
 		public Vector3 velocity { get; set; }
 		public float mass { get; set; } = 1;
 		public float maxAngularVelocity { get; set; } = 7;
-		internal Vector3 angularVelocity;
 
 		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(Vector3 force, ForceMode mode)
@@ -143,10 +139,7 @@ namespace UnityEngine
 			velocity = velocity + away.normalized * (explosionForce * falloff / mass);
 		}
 
-		public void AddRelativeTorque(float x, float y, float z)
-		{
-			angularVelocity = angularVelocity + new Vector3(x, y, z) * (1f / mass);
-		}
+		public void AddRelativeTorque(float x, float y, float z) { }
 
 		public Vector3 GetPointVelocity(Vector3 worldPoint) { return velocity; }
 
@@ -190,7 +183,6 @@ namespace UnityEngine
 	public static class Physics
 	{
 		const int DefaultRaycastLayers = ~4;
-		static readonly List<KeyValuePair<Collider, Collider>> ignored = new List<KeyValuePair<Collider, Collider>>();
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance)
 		{
@@ -234,16 +226,11 @@ namespace UnityEngine
 			return Colliders(layerMask).Where(c => Vector3.Distance(c.ClosestPointOnBounds(position), position) <= radius).ToArray();
 		}
 
-		public static void IgnoreCollision(Collider collider1, Collider collider2)
-		{
-			ignored.Add(new KeyValuePair<Collider, Collider>(collider1, collider2));
-		}
-
-		internal static void StandInReset() { ignored.Clear(); }
+		public static void IgnoreCollision(Collider collider1, Collider collider2) { }
 
 		static IEnumerable<Collider> Colliders(int layerMask)
 		{
-			return StandIn.Active<Collider>().Where(c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0);
+			return StandIn.Active<Collider>().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0);
 		}
 
 		// The nearest collider the ray enters within distance; a CharacterController passes itself as
