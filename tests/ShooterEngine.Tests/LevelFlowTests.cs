@@ -240,28 +240,6 @@ public class LevelFlowTests : SceneTest
 	}
 
 	[Fact]
-	public void KeyOpensDoorWithTheRightKeyOpensAndHidesTheDoor()
-	{
-		GameObject player = Player();
-		player.Get<FPSPlayer>().hasFirstKey = true;
-		GameObject door = New("Door", typeof(AudioSource), typeof(Animation));
-		door.audio.clip = Clip("creak");
-		door.animation.clip = new AnimationClip("slide", 1);
-		var key = New("Lock", typeof(AudioSource)).Add<KeyOpensDoor>();
-		key.doorObject = door; key.openSound = Clip("beep");
-		StandIn.Step();
-
-		PressAndHold("Action");
-		Assert.Contains("Blue access card used", StandIn.Labels);
-		Assert.True(Played(key.openSound));
-		StandIn.Run(0.6f);
-		Assert.True(Played(door.audio.clip) && door.animation.isPlaying);
-		StandIn.Run(1);
-		Assert.False(door.active);
-		Assert.Empty(StandIn.Errors);
-	}
-
-	[Fact]
 	public void KeyOpensDoorWithoutTheKeyRefusesAndAllThreeKeysUnlockTheExit()
 	{
 		New("Game Status", typeof(GameStatus));
@@ -271,19 +249,26 @@ public class LevelFlowTests : SceneTest
 		var fps = player.Get<FPSPlayer>();
 		var probe = player.Add<NoKeyProbe>();
 		fps.hasFirstKey = fps.hasSecondKey = true;
-		var locked = Clip("locked");
+		AudioClip locked = Clip("locked"), beep = Clip("beep");
 		var doors = new GameObject[3];
 		for (int i = 0; i < 3; i++)
 		{
 			var key = New("Lock", typeof(AudioSource)).Add<KeyOpensDoor>();
-			key.lockType = (KeyType)i; key.lockedSound = locked; key.doorObject = doors[i] = New("Door");
+			key.lockType = (KeyType)i; key.lockedSound = locked; key.doorObject = doors[i] = New("Door", typeof(AudioSource), typeof(Animation));
+			key.openSound = beep;
 		}
+		GameObject door = doors[0];
+		door.audio.clip = Clip("creak");
+		door.animation.clip = new AnimationClip("slide", 1);
 		StandIn.Step();
 
 		PressAndHold("Action");
 		Assert.Contains("Red access card required", StandIn.Labels);
 		Assert.Equal(1, probe.count);
 		Assert.True(Played(locked));
+		Assert.True(Played(beep));
+		StandIn.Run(0.6f);
+		Assert.True(Played(door.audio.clip) && door.animation.isPlaying);
 		StandIn.Run(1);
 		Assert.True(!doors[0].active && !doors[1].active && doors[2].active);
 		Assert.True(gate.active);

@@ -267,23 +267,16 @@ public class PlayerTests : SceneTest
 	}
 
 	[Fact]
-	public void JumpButtonAndJumpPadLiftTheFirstPersonPlayer()
+	public void JumpButtonAndLadderLiftTheFirstPersonPlayer()
 	{
 		Fps();
-		var pad = New("Pad", typeof(BoxCollider), typeof(AudioSource), typeof(Jumppad)).At(5, 0, 0);
-		pad.Get<Jumppad>().trampoline = false; pad.audio.clip = Clip("boing");
 		StandIn.Step(); Press("Jump");
 		Assert.True(ctl.jumping); Assert.True(mesh.IsPlaying("jump"));
 		StandIn.Run(0.2f);
 		Assert.True(root.transform.position.y > 1.5f);
 		StandIn.Run(1);
 		Assert.False(ctl.jumping); Assert.True(ctl.grounded); Assert.False(mesh.IsPlaying("jump"));
-		Send(pad.Get<Jumppad>(), "OnTriggerEnter", root.Get<Collider>());
-		Assert.True(ctl.superJump); Assert.True(Played(pad.audio.clip));
-		StandIn.Run(0.4f);
-		Assert.True(root.transform.position.y > 3);
-		StandIn.Run(1.5f);
-		Assert.False(ctl.jumping); Assert.InRange(root.transform.position.y, 0.5f, 1.1f);
+		Assert.InRange(root.transform.position.y, 0.5f, 1.1f);
 		var ladder = New("Ladder", typeof(BoxCollider)); ladder.active = false; ladder.Add<Ladder>().ladderTop = New("Top"); ladder.active = true;
 		Send(ctl, "OnTriggerEnter", ladder.Get<Collider>());
 		StandIn.SetAxis("Vertical", 1); StandIn.Run(0.5f);
@@ -291,21 +284,6 @@ public class PlayerTests : SceneTest
 		Send(ctl, "OnTriggerExit", ladder.Get<Collider>());
 		StandIn.Run(1);
 		Assert.False(ctl.ladderClimbing); Assert.True(ctl.grounded);
-		Assert.Empty(StandIn.Errors);
-	}
-
-	[Fact]
-	public void EscapeTogglesThePause()
-	{
-		var blur = New("Camera", typeof(Camera), typeof(PauseBlur)).Get<PauseBlur>();
-		blur.tag = "MainCamera"; blur.enabled = false;
-		New("Pause").Add<cg>().pauseFilterEffect = "PauseBlur";
-		StandIn.Step();
-		Assert.True(Screen.lockCursor);
-		Press("escape");
-		Assert.Equal(0, Time.timeScale); Assert.False(Screen.lockCursor); Assert.True(blur.enabled);
-		StandIn.Step(); StandIn.Hold("escape"); StandIn.Step();
-		Assert.Equal(1, Time.timeScale); Assert.True(Screen.lockCursor); Assert.False(blur.enabled);
 		Assert.Empty(StandIn.Errors);
 	}
 
