@@ -1,16 +1,12 @@
 using System;
+using System.Reflection;
 using Pathfinding;
 using UnityEngine;
 using Xunit;
 
 public class AITests : SceneTest
 {
-	class Probe : MonoBehaviour
-	{
-		public int fired, changed;
-		void Fire() { fired++; }
-		void WeaponChanged() { changed++; }
-	}
+	class Probe : MonoBehaviour { public int changed; void WeaponChanged() { changed++; } }
 
 	static void Wall(float x, float z) { New("Wall").At(x, 1, z).Add<BoxCollider>().size = new Vector3(3, 4, 0.5f); }
 
@@ -19,6 +15,20 @@ public class AITests : SceneTest
 		GameObject go = New(tag, typeof(BoxCollider), typeof(AudioSource)).At(x, 1, z);
 		go.tag = tag;
 		return go;
+	}
+
+	static float HitPoints(FPSPlayer p) { return (float)typeof(FPSPlayer).GetField("hitPoints", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(p); }
+
+	// A soldier prefab's rifle: a BulletMachineGun firing the kit's Bullet, listed in AIWeapons.
+	static BulletMachineGun Gun(GameObject soldier, int bullets)
+	{
+		GameObject go = New("Gun", typeof(AudioSource)).Under(soldier);
+		go.transform.localPosition = Vector3.zero;
+		soldier.Get<AIWeapons>().weapons = new[] { go };
+		var gun = go.Add<BulletMachineGun>();
+		gun.bullet = new[] { Prefab("Bullet", typeof(Bullet)) };
+		gun.startBullets = bullets;
+		return gun;
 	}
 
 	static AutoWayPoint Point(string group, float x, float z, float pause = 0)
@@ -40,7 +50,7 @@ public class AITests : SceneTest
 		{
 			go.Add<AIWeapons>();
 			go.Add<AIAnimation>();
-			go.Add<Probe>();
+			Gun(go, 30);
 			New("Aim").Under(go).Add<AimOffscreen>().aimObject = eye.transform;
 		}
 		T ai = go.Add<T>();
@@ -54,8 +64,9 @@ public class AITests : SceneTest
 	public void AIAnimationSetsUpTheWeaponClipsIdlesStopsReloadsAndDies()
 	{
 		Ground();
-		GameObject go = New("Soldier", typeof(CharacterController), typeof(CharacterMotor), typeof(Animation), typeof(AudioSource), typeof(LegAnimator), typeof(Probe)).At(0, 1, 0);
+		GameObject go = New("Soldier", typeof(CharacterController), typeof(CharacterMotor), typeof(Animation), typeof(AudioSource), typeof(LegAnimator), typeof(Probe), typeof(CharacterDamage)).At(0, 1, 0);
 		go.Add<AIWeapons>().weaponIndex = 1;
+		BulletMachineGun gun = Gun(go, 1);
 		go.animation.AddClip(new AnimationClip("walk", 1), "walk");
 		var anim = go.Add<AIAnimation>();
 		anim.aimingAnims[0] = anim.aimingAnims[1] = new AnimationClip("aim", 1);
@@ -84,13 +95,15 @@ public class AITests : SceneTest
 		Send(anim, "SetSpeed", 0.05f);
 		Assert.Equal(Vector3.zero, motor.desiredMovementDirection);
 
-		Send(anim, "Reloading", 1f);
+		// Fire as EnemyAI sends it: the last bullet, then the empty gun reloads.
+		Send(gun, "Fire");
+		Send(gun, "Fire");
 		Assert.True(a.IsPlaying("reload1"));
-		StandIn.Run(1.1f);
+		StandIn.Run(2.1f);
 		Assert.False(a.IsPlaying("reload1"));
 
 		a.Play("aiming1");
-		anim.SendMessage("IsDead");
+		Send(go.Get<CharacterDamage>(), "ApplyDamage", 100f);
 		Assert.False(a.IsPlaying("aiming1"));
 		Assert.Equal(1, go.Get<Probe>().changed);
 		Assert.Empty(StandIn.Errors);
@@ -175,14 +188,14 @@ public class AITests : SceneTest
 	{
 		Ground();
 		Point("Shared", 0, 0);
-		GameObject player = Target("Player", 0, 20);
+		var player = Target("Player", 0, 20).Add<FPSPlayer>();
 		var enemy = Body<EnemyAI>("Enemy", 0, 0);
 		enemy.detectionSound = Say("there");
 		enemy.searchSound = Say("where");
 
 		StandIn.Run(4);
 		Assert.True(Played(enemy.detectionSound[0]));
-		Assert.True(enemy.gameObject.Get<Probe>().fired > 0);
+		Assert.True(HitPoints(player) < 100);
 		float z = enemy.transform.position.z;
 		Assert.True(z > 3 && z < 17, "z " + z);
 
@@ -262,21 +275,21 @@ public class AITests : SceneTest
 		Ground();
 		Point("Shared", 0, 0);
 		Target("Player", -3, 0);
-		GameObject enemy = Target("Enemy", 0, 15);
+		var enemy = Target("Enemy", 0, 15).Add<CharacterDamage>();
 		var friend = Body<FriendlyAI>("Friend", 0, 0);
 		friend.enemyDetectionTransmit = Say("contact");
 		friend.enemyDeadSound = Say("down");
 		friend.conversationSound = Say("talk");
+		GameStatus.enemiesKilled = 0;
 
-		StandIn.Run(3);
+		StandIn.Run(0.5f);
 		Assert.True(Played(friend.enemyDetectionTransmit[0]));
-		Assert.True(friend.gameObject.Get<Probe>().fired > 0);
 		friend.Conversation(0, 0);
 		StandIn.Run(0.5f);
 		Assert.False(Played(friend.conversationSound[0]));
 
-		enemy.Add<CharacterDamage>().ApplyDamage(100);
-		StandIn.Run(1);
+		StandIn.Run(6.5f);
+		Assert.Equal(1, GameStatus.enemiesKilled);
 		Assert.True(Played(friend.enemyDeadSound[0]));
 		Assert.Empty(StandIn.Errors);
 	}
@@ -286,8 +299,12 @@ public class AITests : SceneTest
 	{
 		Ground();
 		Point("Shared", 0, 0);
-		Target("Player", 0, 30);
+		BoxCollider body = Target("Player", 0, 30).Get<BoxCollider>();
+		body.size = new Vector3(1, 2, 1);
+		body.gameObject.layer = 8;
+		var player = body.gameObject.Add<FPSPlayer>();
 		var dog = Body<AnimalAI>("Enemy", 0, 0, "Enemy");
+		var jaw = New("Jaw").At(0, 1, 0.6f).Under(dog.gameObject).Add<MeleeStrike>();
 		dog.barkSound = Say("bark");
 		dog.growlSound = Say("growl");
 		dog.attackSound = Say("bite");
@@ -295,15 +312,21 @@ public class AITests : SceneTest
 		dog.runSounds = Say("run");
 
 		float top = 0;
+		bool touching = false;
 		for (int i = 0; i < 400; i++)
 		{
 			StandIn.Step();
 			top = Math.Max(top, dog.transform.position.y);
+			// The engine's OnTriggerEnter: the jaw's small trigger enters the player's collider.
+			bool now = Vector3.Distance(body.ClosestPointOnBounds(jaw.transform.position), jaw.transform.position) < 0.2f;
+			if (now && !touching) Send(jaw, "OnTriggerEnter", body);
+			touching = now;
 		}
 		Assert.True(Played(dog.barkSound[0]) && Played(dog.growlSound[0]) && Played(dog.attackSound[0]));
 		Assert.True(Played(dog.walkSounds[0]) && Played(dog.runSounds[0]));
 		Assert.True(top > 1.3f);
 		Assert.True(dog.attack);
+		Assert.Equal(90, HitPoints(player));
 		Assert.Empty(StandIn.Errors);
 	}
 
