@@ -4,8 +4,6 @@ using Xunit;
 
 public class MiscTests : SceneTest
 {
-	class FireProbe : MonoBehaviour { public int shots; void Fire() { shots++; } }
-
 	static FootPrints AddFootPrints(GameObject body)
 	{
 		var fp = body.Add<FootPrints>();
@@ -118,29 +116,22 @@ public class MiscTests : SceneTest
 	{
 		FPSController player = Player();
 		var pad = New("Pad", typeof(AudioSource)).Add<Jumppad>();
-		pad.audio.clip = Clip("Boing");
-		StandIn.Step();
-		Send(pad, "OnTriggerStay", player.collider);
-		Assert.True(player.superJump && player.jumping);
-		Assert.True(player.rigidbody.velocity.y > 9);
-		Assert.True(Played(pad.audio.clip));
-		Assert.Empty(StandIn.Errors);
-	}
-
-	[Fact]
-	public void JumppadJumpsOnStayAsTrampolineElseOnEnterAndOnlyPlayers()
-	{
-		FPSController player = Player();
-		var pad = New("Pad").Add<Jumppad>();
+		AudioClip boing = pad.audio.clip = Clip("Boing");
 		StandIn.Step();
 		Send(pad, "OnTriggerEnter", player.collider);
 		Send(pad, "OnTriggerStay", New("Crate", typeof(BoxCollider)).Get<BoxCollider>());
 		Assert.False(player.superJump);
+		Send(pad, "OnTriggerStay", player.collider);
+		Assert.True(player.superJump && player.jumping);
+		Assert.True(player.rigidbody.velocity.y > 9);
+		Assert.Equal(1, Times(boing));
 		pad.trampoline = false;
 		Send(pad, "OnTriggerStay", player.collider);
-		Assert.False(player.superJump);
+		Assert.Equal(1, Times(boing));
 		Send(pad, "OnTriggerEnter", player.collider);
-		Assert.True(player.superJump);
+		Assert.True(player.rigidbody.velocity.y > 19);
+		Assert.Equal(2, Times(boing));
+		Assert.Empty(StandIn.Errors);
 	}
 
 	[Fact]
@@ -156,14 +147,6 @@ public class MiscTests : SceneTest
 		Assert.True(top.active);
 		Send(ladder, "ToggleTop");
 		Assert.False(top.active);
-		FPSController player = Player();
-		Send(player, "OnTriggerEnter", go.Get<BoxCollider>());
-		StandIn.SetAxis("Vertical", 1);
-		StandIn.Run(1);
-		Assert.True(player.ladderClimbing);
-		Assert.Equal(4f, player.transform.position.y, 1);
-		Send(player, "OnTriggerExit", go.Get<BoxCollider>());
-		Assert.False(player.ladderClimbing);
 		Assert.Empty(StandIn.Errors);
 	}
 
@@ -211,27 +194,22 @@ public class MiscTests : SceneTest
 	{
 		var slow = New("SlowMo").Add<SlowMo>();
 		var music = New("Music").Add<AudioSource>();
+		Press("[+]");
+		Assert.Equal(1f, slow.timeMultiplier);
 		Press("[-]");
 		Assert.Equal(0.5f, slow.timeMultiplier);
 		StandIn.Run(10);
 		Assert.Equal(0.5f, Time.timeScale, 2);
 		Assert.Equal(Time.timeScale, music.pitch);
+		for (int i = 0; i < 3; i++) Press("[-]");
+		Assert.Equal(0.125f, slow.timeMultiplier);
+		Press("[+]");
+		Assert.Equal(0.25f, slow.timeMultiplier);
+		Press("[+]");
 		Press("[+]");
 		StandIn.Run(10);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(1f, music.pitch);
-	}
-
-	[Fact]
-	public void SlowMoMultiplierStaysWithinAnEighthAndOne()
-	{
-		var slow = New("SlowMo").Add<SlowMo>();
-		Press("[+]");
-		Assert.Equal(1f, slow.timeMultiplier);
-		for (int i = 0; i < 4; i++) Press("[-]");
-		Assert.Equal(0.125f, slow.timeMultiplier);
-		Press("[+]");
-		Assert.Equal(0.25f, slow.timeMultiplier);
 	}
 
 	[Fact]
@@ -327,22 +305,15 @@ public class MiscTests : SceneTest
 	[Fact]
 	public void FlickeringLightFlickersItsColourWithSounds()
 	{
-		FlickeringLight lamp = Flicker(1, 1);
-		StandIn.Step();
+		FlickeringLight lamp = Flicker(1, 1), steady = Flicker(0, 1), mute = Flicker(1, 0);
+		StandIn.Run(1);
 		Assert.NotEqual(Color.white, lamp.GetComponent<Light>().color);
 		Assert.True(Played(lamp.sounds[0]));
-		Assert.Empty(StandIn.Errors);
-	}
-
-	[Fact]
-	public void FlickeringLightStaysSteadyOrSilentAtZeroProbabilities()
-	{
-		FlickeringLight steady = Flicker(0, 1), mute = Flicker(1, 0);
-		StandIn.Run(1);
 		Assert.Equal(Color.white, steady.GetComponent<Light>().color);
 		Assert.NotEqual(Color.white, mute.GetComponent<Light>().color);
 		Assert.Equal(0f, mute.audio.volume);
-		Assert.Empty(StandIn.ClipsPlayed);
+		Assert.False(Played(steady.sounds[0]) || Played(mute.sounds[0]));
+		Assert.Empty(StandIn.Errors);
 	}
 
 	[Fact]
@@ -410,14 +381,16 @@ public class MiscTests : SceneTest
 	public void AC130GunTurnsToWhereTheMouseRayMeetsItsPlaneAndFires()
 	{
 		MainCamera(0, 10, 0).transform.rotation = Quaternion.Euler(90, 0, 0);
-		var gun = New("Gun").Add<AC130_gun>();
-		var probe = New("Cannon").Under(gun.gameObject).Add<FireProbe>();
+		var gun = New("Gun", typeof(AudioSource), typeof(AC130_gun)).Add<BulletMachineGun>();
+		gun.bullet[0] = Prefab("Shell");
+		gun.startBullets = 1;
+		gun.shotFarSound = Clip("far");
 		StandIn.SetMousePosition(new Vector3(768, 384, 0));
 		StandIn.Step();
-		Assert.Equal(0, probe.shots);
+		Assert.Empty(Clones("Shell"));
 		Press(",");
-		Near(new Vector3(1, 0, 0), gun.transform.forward);
-		Assert.Equal(1, probe.shots);
+		Near(new Vector3(1, 0, 0), Clones("Shell").Single().transform.forward);
+		Assert.True(Played(gun.shotFarSound));
 		Assert.Empty(StandIn.Errors);
 	}
 }

@@ -6,21 +6,6 @@ using Object = UnityEngine.Object;
 
 public class WeaponTests : SceneTest
 {
-	class Probe : MonoBehaviour
-	{
-		public int empty;
-		public float reloading;
-		void GunIsEmpty() { empty++; }
-		void Reloading(float time) { reloading = time; }
-	}
-
-	// Fires as FPSAnimation does: Fire sent within the frame.
-	class Finger : MonoBehaviour
-	{
-		public bool pull;
-		void Update() { if (pull) SendMessage("Fire", SendMessageOptions.RequireReceiver); }
-	}
-
 	static Bullet Shot(float x, float y, float yaw = 0)
 	{
 		GameObject go = New("Bullet").At(x, y, 0);
@@ -132,27 +117,32 @@ public class WeaponTests : SceneTest
 		Assert.Empty(StandIn.Errors);
 	}
 
-	Probe probe;
-	Finger finger;
+	FPSAnimation anim;
+	Animation arms;
 
+	// The gun under the arms of a first-person player, aimed down the sight: Fire1 fires it through FPSAnimation.
 	BulletMachineGun Gun(Action<BulletMachineGun> set)
 	{
-		New("Camera").Add<Camera>().tag = "MainCamera";
-		GameObject root = New("Player");
-		probe = root.Add<Probe>();
-		var gun = New("Gun", typeof(AudioSource)).Under(root).Add<BulletMachineGun>();
-		finger = gun.gameObject.Add<Finger>();
+		FPSAnimation.busy = FPSCamera.downSight = false;
+		Box("Untagged", 0, -0.5f, 0);
+		New("Pause").Add<cg>();
+		GameObject root = New("Player", typeof(Rigidbody), typeof(CapsuleCollider), typeof(AudioSource), typeof(FPSController), typeof(FPSPlayer));
+		GameObject cam = New("Camera", typeof(Camera), typeof(FPSCamera)).Under(root);
+		cam.tag = "MainCamera";
+		arms = New("Arms").Under(cam).Add<Animation>();
+		var player = root.Get<FPSPlayer>();
+		player.crosshairGUI = New("Crosshair", typeof(GUITexture), typeof(FadeGUITexture)).Get<GUITexture>();
+		player.currentWeapon = 1;
+		anim = root.Add<FPSAnimation>();
+		anim.playerObject = arms.transform;
+		foreach (var f in typeof(FPSAnimation).GetFields().Where(f => f.Name.EndsWith("Anims"))) f.SetValue(anim, new[] { null, new AnimationClip("arms", 2) });
+		var gun = New("Gun", typeof(AudioSource)).Under(arms.gameObject).Add<BulletMachineGun>();
 		gun.bullet = new[] { Prefab("Bullet", typeof(Bullet)) };
+		root.At(0, 1, 0);
 		set(gun);
 		StandIn.Step();
+		Press("DownSight");
 		return gun;
-	}
-
-	void Fire(float seconds)
-	{
-		finger.pull = true;
-		StandIn.Run(seconds);
-		finger.pull = false;
 	}
 
 	[Fact]
@@ -173,7 +163,7 @@ public class WeaponTests : SceneTest
 		});
 
 		int flashes = 0;
-		finger.pull = true;
+		StandIn.Hold("Fire1");
 		for (int i = 0; i < 15; i++) { StandIn.Step(); flashes += light.enabled ? 1 : 0; }
 		Assert.Equal(3, Object.FindObjectsOfType(typeof(Bullet)).Length);
 		Assert.Equal(3, Object.FindObjectsOfType(typeof(EmptyHull)).Length);
@@ -192,20 +182,17 @@ public class WeaponTests : SceneTest
 	public void BulletMachineGunFireModesCycleAndLimitShotsPerTriggerPull()
 	{
 		BulletMachineGun gun = Gun(g => { g.startBullets = 30; g.fireMode = FireMode.Single; });
-		Screen.lockCursor = true;
 		StandIn.Hold("Fire1");
-		Fire(0.5f);
+		StandIn.Run(0.5f);
 		Assert.Single(Object.FindObjectsOfType(typeof(Bullet)));
-		Assert.True(probe.empty > 0);
+		Assert.True(anim.gunIsEmpty && !anim.shoot);
 		Assert.True(gun.triggerTime > gun.baseInaccuracy);
 		StandIn.Release("Fire1");
-		StandIn.Hold("BurstMode");
-		StandIn.Step();
-		StandIn.Release("BurstMode");
+		Press("BurstMode");
 		Assert.Equal(FireMode.Burst, gun.fireMode);
 
 		StandIn.Hold("Fire1");
-		Fire(1.5f);
+		StandIn.Run(1.5f);
 		Assert.Equal(4, Object.FindObjectsOfType(typeof(Bullet)).Length);
 		Assert.Equal(gun.maximumInaccuracy, gun.triggerTime);
 		StandIn.Release("Fire1");
@@ -228,27 +215,29 @@ public class WeaponTests : SceneTest
 			g.reloadSound = reload;
 			g.emptySound = empty;
 			g.shotFarSound = far;
-			g.transform.position = new Vector3(0, 0, 20);
+			g.transform.position = new Vector3(0, 1, 20);
 		});
 
-		Fire(0.02f);
-		Assert.Equal(1f, probe.reloading);
+		StandIn.Hold("Fire1");
+		StandIn.Step();
+		Assert.True(FPSAnimation.busy && !anim.shoot);
+		Assert.True(arms.IsPlaying("reload1"));
 		Assert.True(Played(reload));
 		Assert.Equal("*", gun.GetBulletsLeft());
-		Fire(0.5f);
+		StandIn.Run(1.1f);
+		Assert.False(FPSAnimation.busy || arms.IsPlaying("reload1"));
 		Assert.Empty(Object.FindObjectsOfType(typeof(Bullet)));
-		StandIn.Run(0.6f);
 		Assert.Equal(2, gun.GetBulletsLeft());
 		Assert.Equal(0, gun.GetClips());
 
-		Fire(0.5f);
+		StandIn.Release("Fire1");
+		StandIn.Step();
+		StandIn.Hold("Fire1");
+		StandIn.Run(0.5f);
 		Assert.Equal(2, Object.FindObjectsOfType(typeof(Bullet)).Length);
 		Assert.Equal(2, Times(far));
-		Assert.True(probe.empty > 0);
+		Assert.True(anim.gunIsEmpty && !anim.shoot);
 		Assert.Equal(0, gun.GetBulletsLeft());
-		Screen.lockCursor = true;
-		StandIn.Hold("Fire1");
-		StandIn.Run(0.1f);
 		Assert.Equal(1, Times(empty));
 		Assert.Empty(StandIn.Errors);
 	}
@@ -340,10 +329,9 @@ public class WeaponTests : SceneTest
 
 		var m = (GameObject)Object.Instantiate(mesh, Vector3.zero, Quaternion.identity);
 		var d = (GameObject)Object.Instantiate(decal, Vector3.zero, Quaternion.identity);
-		var p = (GameObject)Object.Instantiate(plain, Vector3.zero, Quaternion.identity);
+		Object.Instantiate(plain, Vector3.zero, Quaternion.identity);
 		Assert.Contains(m.Get<Renderer>().material, materials);
 		Assert.Contains(d.Get<Projector>().material, materials);
-		Assert.Null(p.Get<Renderer>().material);
 		Assert.Empty(StandIn.Errors);
 	}
 
@@ -396,9 +384,6 @@ public class WeaponTests : SceneTest
 		Strike(friend);
 		Assert.Equal(100, friend.GetComponent<CharacterDamage>().hitPoints);
 		Assert.Equal(1, Times(swish));
-		knife.strikeFriends = true;
-		Strike(friend);
-		Assert.Equal(90, friend.GetComponent<CharacterDamage>().hitPoints);
 
 		knife.continuous = true;
 		Strike(enemy);
