@@ -12,6 +12,7 @@ public class AudioTests : SceneTest
 		ambience.fromStartDelay = 1;
 		ambience.nextClipDelayMin = 0.5f;
 		ambience.nextClipDelayMax = 1;
+		ambience.audio.loop = true;
 		StandIn.Run(0.9f);
 		Assert.Empty(StandIn.ClipsPlayed);
 		StandIn.Run(1.5f);
@@ -178,42 +179,26 @@ public class AudioTests : SceneTest
 		Assert.Equal(new[] { loud.audio.clip }, StandIn.ClipsPlayed);
 	}
 
-	static TriggeredSound Alarm(bool oneTimeUse, out Collider player, out Collider crate)
-	{
-		var alarm = New("Alarm").Add<TriggeredSound>();
-		alarm.sound = Clip("Alarm", 1);
-		alarm.oneTimeUse = oneTimeUse;
-		player = New("Player", typeof(CapsuleCollider), typeof(FPSPlayer)).Get<CapsuleCollider>();
-		crate = New("Crate").Add<BoxCollider>();
-		StandIn.Step();
-		return alarm;
-	}
-
 	[Fact]
 	public void TriggeredSoundPlaysOnceWhenThePlayerEnters()
 	{
-		Collider player, crate;
-		TriggeredSound alarm = Alarm(true, out player, out crate);
-		Send(alarm, "OnTriggerEnter", crate);
+		var once = New("Alarm").Add<TriggeredSound>();
+		var again = New("Siren").Add<TriggeredSound>();
+		once.sound = Clip("Alarm");
+		again.sound = Clip("Siren");
+		once.oneTimeUse = true;
+		var player = New("Player", typeof(CapsuleCollider), typeof(FPSPlayer)).Get<CapsuleCollider>();
+		StandIn.Step();
+		Send(once, "OnTriggerEnter", New("Crate").Add<BoxCollider>());
 		Assert.Empty(StandIn.ClipsPlayed);
-		Send(alarm, "OnTriggerEnter", player);
-		Assert.Single(StandIn.ClipsPlayed);
+		Send(once, "OnTriggerEnter", player);
+		Send(again, "OnTriggerEnter", player);
+		Send(again, "OnTriggerEnter", player);
+		Assert.Equal(new[] { once.sound, again.sound }, StandIn.ClipsPlayed);
 		StandIn.Run(1.1f);
-		Send(alarm, "OnTriggerEnter", player);
-		Assert.Single(StandIn.ClipsPlayed);
+		Send(once, "OnTriggerEnter", player);
+		Send(again, "OnTriggerEnter", player);
+		Assert.Equal(new[] { once.sound, again.sound, again.sound }, StandIn.ClipsPlayed);
 		Assert.Empty(StandIn.Errors);
-	}
-
-	[Fact]
-	public void TriggeredSoundReplaysOnlyAfterItEndsWithoutOneTimeUse()
-	{
-		Collider player, crate;
-		TriggeredSound alarm = Alarm(false, out player, out crate);
-		Send(alarm, "OnTriggerEnter", player);
-		Send(alarm, "OnTriggerEnter", player);
-		Assert.Single(StandIn.ClipsPlayed);
-		StandIn.Run(1.1f);
-		Send(alarm, "OnTriggerEnter", player);
-		Assert.Equal(2, StandIn.ClipsPlayed.Count);
 	}
 }

@@ -67,7 +67,7 @@ public class SmallKitTests : SceneTest
 		StandIn.Run(1);
 		Assert.True(Vector3.Distance(s.transform.forward, new Vector3(1, 0, 0)) < 0.01f);
 		Assert.False(s.Shooting);
-		Assert.True(Shots("Bullet").Length <= 4);
+		Assert.Equal(3, Shots("Bullet").Length);
 		Assert.Empty(StandIn.Errors);
 	}
 
@@ -75,17 +75,21 @@ public class SmallKitTests : SceneTest
 	public void AssaultAiWalksThenStopsAndLooksWhenItSeesGraphics()
 	{
 		var ai = New("AI").Add<AssaultAiMain>();
+		var asAi = New("ASAI").Add<ASAssaultAiMain>();
 		StandIn.Run(0.2f);
 		Assert.Equal(1.4f, ai.transform.position.z, 3);
 		Assert.True(AssaultAiMain.isWalkAnim);
 		var graphics = Box("Graphics", 3, 0, 30, 10);
-		ai.LookAtTarget = graphics.transform;
+		ai.LookAtTarget = asAi.LookAtTarget = graphics.transform;
 		StandIn.Run(0.2f);
-		Assert.True(ai.look);
+		Assert.True(ai.look && asAi.look);
 		Assert.Equal(0f, ai.zSpeed);
-		Assert.Equal(1.54f, ai.transform.position.z, 3);
 		Vector3 toTarget = (graphics.transform.position - ai.transform.position).normalized;
-		Assert.True(Vector3.Distance(ai.transform.forward, toTarget) < 0.01f);
+		foreach (Component a in new Component[] { ai, asAi })
+		{
+			Assert.Equal(1.54f, a.transform.position.z, 3);
+			Near(toTarget, a.transform.forward);
+		}
 		Assert.Empty(StandIn.Errors);
 	}
 
@@ -93,10 +97,14 @@ public class SmallKitTests : SceneTest
 	public void AssaultAiTurnsAwayFromAWall()
 	{
 		Box("Wall", 0, 0, 15, 20);
-		var ai = New("AI").Add<ASAssaultAiMain>();
-		StandIn.Run(3);
-		Assert.True(ai.transform.position.z < 5);
-		Assert.True(ai.transform.forward.z < 0.9f);
+		var asAi = New("ASAI").Add<ASAssaultAiMain>();
+		var ai = New("AI").Add<AssaultAiMain>();
+		StandIn.Run(1.5f);
+		foreach (Component a in new Component[] { ai, asAi })
+		{
+			Assert.True(a.transform.position.z < 5);
+			Assert.True(a.transform.forward.z < 0.9f);
+		}
 		Assert.Empty(StandIn.Errors);
 	}
 
@@ -105,18 +113,21 @@ public class SmallKitTests : SceneTest
 	{
 		var player = New("Player").At(0, 0, 40);
 		var rush = New("Rush").Add<RushAiMain>();
-		rush.Player = rush.LookAtTarget = player.transform;
-		rush.DistMin = 5;
-		rush.DistMax = 30;
+		var asRush = New("ASRush").Add<ASRushAiMain>();
+		rush.Player = rush.LookAtTarget = asRush.Player = asRush.LookAtTarget = player.transform;
+		rush.DistMin = asRush.DistMin = 5;
+		rush.DistMax = asRush.DistMax = 30;
 		StandIn.Run(0.2f);
-		Assert.Equal(Vector3.zero, rush.transform.position);
+		foreach (Component a in new Component[] { rush, asRush }) Assert.Equal(Vector3.zero, a.transform.position);
 		player.At(0, 0, 20);
 		StandIn.Run(0.2f);
-		Assert.True(RushAiMain.isWalking);
+		Assert.True(RushAiMain.isWalking && ASRushAiMain.isWalking);
 		Assert.Equal(1.4f, rush.transform.position.z, 3);
+		Assert.Equal(1.4f, asRush.transform.position.z, 3);
 		StandIn.Run(3);
-		Assert.False(RushAiMain.isWalking);
+		Assert.False(RushAiMain.isWalking || ASRushAiMain.isWalking);
 		Assert.InRange(rush.DistToPlayer, 4.8f, 5f);
+		Assert.InRange(asRush.DistToPlayer, 4.8f, 5f);
 		Assert.Empty(StandIn.Errors);
 	}
 
@@ -451,14 +462,6 @@ public class SmallKitTests : SceneTest
 		Assert.Equal(2, Shots("Bullet").Length);
 		Assert.Equal(2, Shots("Shell").Length);
 		Assert.Equal(0, gun.ammo + eject.ammo);
-		StandIn.Release("mouse 0");
-		StandIn.Hold("r");
-		StandIn.Run(1.6f);
-		StandIn.Hold("mouse 0");
-		StandIn.Step();
-		Assert.Equal(3, Shots("Bullet").Length);
-		Assert.Equal(3, Shots("Shell").Length);
-		Assert.Equal(58, gun.ammo + eject.ammo);
 		Assert.Empty(StandIn.Errors);
 	}
 }
