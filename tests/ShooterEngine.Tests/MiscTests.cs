@@ -135,7 +135,7 @@ public class MiscTests : SceneTest
 	}
 
 	[Fact]
-	public void LadderHidesItsTopToggledByToggleTopAndIsClimbed()
+	public void LadderHidesItsTopToggledByToggleTop()
 	{
 		GameObject top = New("Top"), go = New("Ladder", typeof(BoxCollider));
 		go.active = false;
