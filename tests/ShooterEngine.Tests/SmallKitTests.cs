@@ -65,7 +65,7 @@ public class SmallKitTests : SceneTest
 		Assert.Equal(10f, shots[0].velocity.z, 3);
 		player.At(5, 0, 0);
 		StandIn.Run(1);
-		Assert.True(Vector3.Distance(s.transform.forward, new Vector3(1, 0, 0)) < 0.01f);
+		Near(new Vector3(1, 0, 0), s.transform.forward);
 		Assert.False(s.Shooting);
 		Assert.Equal(3, Shots("Bullet").Length);
 		Assert.Empty(StandIn.Errors);
@@ -160,8 +160,8 @@ public class SmallKitTests : SceneTest
 		var b = New("ASniper").At(0, 0, 10).Add<ASniperAi>();
 		a.LookAtTarget = b.LookAtTarget = target.transform;
 		StandIn.Step();
-		Assert.True(Vector3.Distance(a.transform.forward, new Vector3(1, 0, 0)) < 0.01f);
-		Assert.True(Vector3.Distance(b.transform.forward, new Vector3(1, 0, -1).normalized) < 0.01f);
+		Near(new Vector3(1, 0, 0), a.transform.forward);
+		Near(new Vector3(1, 0, -1).normalized, b.transform.forward);
 		Assert.Empty(StandIn.Errors);
 	}
 
@@ -397,11 +397,11 @@ public class SmallKitTests : SceneTest
 		StandIn.Hold("mouse 1");
 		StandIn.Run(2);
 		Assert.Equal(40f, cam.Get<Camera>().fieldOfView, 1);
-		Assert.True(Vector3.Distance(gun.transform.localPosition, new Vector3(0.05038516f, -0.4574675f, 1.129009f)) < 0.01f);
+		Near(new Vector3(0.05038516f, -0.4574675f, 1.129009f), gun.transform.localPosition);
 		StandIn.Release("mouse 1");
 		StandIn.Run(2);
 		Assert.Equal(60f, cam.Get<Camera>().fieldOfView, 1);
-		Assert.True(Vector3.Distance(gun.transform.localPosition, new Vector3(0.2139281f, -0.3950858f, 1.129028f)) < 0.01f);
+		Near(new Vector3(0.2139281f, -0.3950858f, 1.129028f), gun.transform.localPosition);
 		Assert.Empty(StandIn.Errors);
 	}
 
