@@ -306,6 +306,8 @@ public class LevelFlowTests : SceneTest
 	[Fact]
 	public void TriggerTypesFireOnCollideFromStartOnDamageAndOnDetonate()
 	{
+		StandIn.AddLevel("GameOver");
+		New("Game Status", typeof(GameStatus));
 		GameObject player = Player(), box = New("Box", typeof(BoxCollider));
 		GameObject a = New("A"), b = New("B"), c = New("C"), d = New("D"), e = New("E");
 		var collide = On(ActionType.ActiveInactiveTrigger, a);
@@ -315,6 +317,8 @@ public class LevelFlowTests : SceneTest
 		On(ActionType.SetInactive, d, TriggerType.onDamage);
 		GameObject barrel = On(ActionType.SetInactive, e, TriggerType.onDetonate).gameObject.At(20, 0, 0);
 		barrel.Add<BoxCollider>(); barrel.Add<DamageReceiver>();
+		GameObject reactor = On(ActionType.GameOver, null, TriggerType.onDetonate).gameObject.At(40, 0, 0);
+		reactor.Add<BoxCollider>(); reactor.Add<DamageReceiver>().hitPoints = 50;
 		GameObject damage = New("Damage"), damage2 = New("Damage");
 		damage.tag = damage2.tag = "Damage";
 		StandIn.Step();
@@ -336,6 +340,11 @@ public class LevelFlowTests : SceneTest
 		StandIn.Run(0.1f);
 		Assert.False(e.active);
 		Assert.True(barrel == null);
+		New("Blast").At(40, 0, 0).Add<DetonatorDamage>();
+		StandIn.Run(0.1f);
+		Assert.Contains("MISSION FAILED", StandIn.Labels);
+		StandIn.Run(5);
+		Assert.Equal("GameOver", Application.loadedLevelName);
 		Assert.Empty(StandIn.Errors);
 	}
 

@@ -33,10 +33,10 @@ public class DamageReceiver : MonoBehaviour {
 			GameStatus.bossesKilled = GameStatus.bossesKilled + 1;
 		if (explosion != null)
 			Instantiate(explosion, transform.position, transform.rotation);
-		// an onDetonate Trigger on this object carries out its action before the object is gone
+		// an onDetonate Trigger on this object carries out its action (GameOver waits 3 s more) before the object is gone
 		Trigger trigger = (Trigger)GetComponent(typeof(Trigger));
 		if (trigger != null && trigger.triggerType == TriggerType.onDetonate)
-			Destroy(gameObject, trigger.actionDelay + Time.deltaTime);
+			Destroy(gameObject, trigger.actionDelay + (trigger.actionType == ActionType.GameOver ? 3.0f : 0.0f) + 2 * Time.deltaTime);
 		else
 			Destroy(gameObject);
 	}
