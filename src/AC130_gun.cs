@@ -13,7 +13,7 @@ public class AC130_gun : MonoBehaviour
     {
     }
 
-    public virtual IEnumerator Update()
+    public virtual void Update()
     {
         if (Input.GetKeyDown(","))
         {
@@ -27,8 +27,6 @@ public class AC130_gun : MonoBehaviour
                 Quaternion targetRotation = Quaternion.LookRotation(targetPoint - transform.position);
                 transform.rotation = targetRotation;
                 BroadcastMessage("Fire", SendMessageOptions.DontRequireReceiver);
-
-                yield return null;
             }
         }
     }

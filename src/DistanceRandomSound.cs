@@ -50,6 +50,7 @@ public class DistanceRandomSound : MonoBehaviour
 
     public virtual void Update()
     {
+        bool playing = audio.isPlaying;
         if (Camera.main != null)
         {
             if (Vector3.Distance(Camera.main.transform.position, transform.position) < distanceThreshold)
@@ -57,6 +58,8 @@ public class DistanceRandomSound : MonoBehaviour
             else
                 audio.clip = farSounds[randomNum];
         }
+        if (playing && !audio.isPlaying)
+            audio.Play();
 
         return;
     }

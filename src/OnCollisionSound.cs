@@ -41,7 +41,8 @@ public class OnCollisionSound : MonoBehaviour
 
         if (!(collision.relativeVelocity.magnitude <= 2) && collision.transform.tag == "SmallThing")
         {
-            this.audio.PlayOneShot(weakHitSound[UnityEngine.Random.Range(0, Extensions.get_length(weakHitSound))], vol * 0.3f);
+            if (Extensions.get_length(weakHitSound) != 0)
+                this.audio.PlayOneShot(weakHitSound[UnityEngine.Random.Range(0, Extensions.get_length(weakHitSound))], vol * 0.3f);
             return;
         }
         else if (!(collision.relativeVelocity.magnitude <= 2) && collision.transform.tag != "SmallThing")

@@ -529,11 +529,17 @@ namespace UnityEngine
 
 		internal static object Call(MonoBehaviour mb, string name) { return Call(mb, name, null, false, true); }
 
-		// Calls a script's method by name as Unity does (public or not); a method returning IEnumerator runs as a coroutine.
+		// Calls a script's method by name as Unity does (public or not); a method returning IEnumerator runs as a coroutine,
+		// except the frame callbacks, which Unity refuses to run as coroutines.
 		internal static object Call(MonoBehaviour mb, string name, object arg, bool withArg, bool startCoroutine)
 		{
 			MethodInfo m = Find(mb.GetType(), name, withArg);
 			if (m == null) return null;
+			if (m.ReturnType == typeof(IEnumerator) && (name == "Update" || name == "FixedUpdate" || name == "LateUpdate" || name == "OnGUI"))
+			{
+				Debug.LogError(mb.GetType().Name + ": " + name + "() can not be a coroutine.");
+				return null;
+			}
 			var pars = m.GetParameters();
 			object[] args = new object[0];
 			if (pars.Length == 1)

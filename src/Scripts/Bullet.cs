@@ -128,7 +128,7 @@ public class Bullet : MonoBehaviour
                         }
                         if (bulletThingSound.Length != 0) this.PlayAudioClip(bulletThingSound[UnityEngine.Random.Range(0, bulletThingSound.Length)], hit.point);
                     }
-                    if (hit.transform.tag == "Dirt")
+                    else if (hit.transform.tag == "Dirt")
                     {
                         if (bulletDirtImpact.Length != 0) UnityEngine.Object.Instantiate(bulletDirtImpact[UnityEngine.Random.Range(0, bulletDirtImpact.Length)], hit.point, qho);
                         if (bulletDirtHole.Length != 0)
@@ -138,7 +138,7 @@ public class Bullet : MonoBehaviour
                         }
                         if (bulletDirtSound.Length != 0) this.PlayAudioClip(bulletDirtSound[UnityEngine.Random.Range(0, bulletDirtSound.Length)], hit.point);
                     }
-                    if (hit.transform.tag == "Concrete")
+                    else if (hit.transform.tag == "Concrete")
                     {
                         if (bulletConcreteImpact.Length != 0) UnityEngine.Object.Instantiate(bulletConcreteImpact[UnityEngine.Random.Range(0, bulletConcreteImpact.Length)], hit.point, qho);
                         if (bulletConcreteHole.Length != 0)
@@ -148,7 +148,7 @@ public class Bullet : MonoBehaviour
                         }
                         if (bulletConcreteSound.Length != 0) this.PlayAudioClip(bulletConcreteSound[UnityEngine.Random.Range(0, bulletConcreteSound.Length)], hit.point);
                     }
-                    if (hit.transform.tag == "Metal")
+                    else if (hit.transform.tag == "Metal")
                     {
                         if (ricochets && ricoshetCounter <= 3 && !(Vector3.Angle(direction, -hit.normal) <= 45) && !(UnityEngine.Random.value >= 0.5f))
                         {
@@ -166,7 +166,7 @@ public class Bullet : MonoBehaviour
                         }
                         if (bulletMetalSound.Length != 0) this.PlayAudioClip(bulletMetalSound[UnityEngine.Random.Range(0, bulletMetalSound.Length)], hit.point);
                     }
-                    if (hit.transform.tag == "Wood")
+                    else if (hit.transform.tag == "Wood")
                     {
                         if (bulletWoodImpact.Length != 0) UnityEngine.Object.Instantiate(bulletWoodImpact[UnityEngine.Random.Range(0, bulletWoodImpact.Length)], hit.point, qho);
                         if (bulletWoodHole.Length != 0)
@@ -176,7 +176,7 @@ public class Bullet : MonoBehaviour
                         }
                         if (bulletWoodSound.Length != 0) this.PlayAudioClip(bulletWoodSound[UnityEngine.Random.Range(0, bulletWoodSound.Length)], hit.point);
                     }
-                    if (hit.transform.tag == "Flesh" || hit.transform.tag == "Player" || hit.transform.tag == "Friend" || hit.transform.tag == "Enemy")
+                    else if (hit.transform.tag == "Flesh" || hit.transform.tag == "Player" || hit.transform.tag == "Friend" || hit.transform.tag == "Enemy")
                     {
                         if (bulletFleshImpact.Length != 0) UnityEngine.Object.Instantiate(bulletFleshImpact[UnityEngine.Random.Range(0, bulletFleshImpact.Length)], hit.point, qtf);
                         if (bulletFleshSplat.Length != 0 && GameStatus.projectorsAllowed == check)
@@ -214,7 +214,7 @@ public class Bullet : MonoBehaviour
                 }
             }
         }
-        oldPos = transform.position;
+        oldPos = newPos;
         transform.position = newPos;
     }
 

@@ -74,7 +74,7 @@ public class LevelFlowTests : SceneTest
 		StandIn.Step(10);
 		status.GetScore();
 		Assert.Equal(1, GameStatus.enemiesLeftAlive);
-		Assert.Equal(1510000, GameStatus.levelScore);
+		Assert.Equal(1490000, GameStatus.levelScore);
 		Assert.Equal(3, GameStatus.totalEnemies);
 		Assert.Equal(GameStatus.levelScore, GameStatus.totalScore);
 		Assert.Equal(0, GameStatus.projectors);

@@ -149,6 +149,12 @@ public class SmallKitTests : SceneTest
 		StandIn.Run(1.2f);
 		Assert.Equal(6, Shots("EnemyBullet").Length);
 		Assert.Equal(3, StandIn.ClipsPlayed.Count(c => c == clip));
+		player.At(0, 0, 20);
+		StandIn.Run(1);
+		Assert.Equal(6, Shots("EnemyBullet").Length);
+		Object.Destroy(player);
+		StandIn.Run(1);
+		Assert.Equal(6, Shots("EnemyBullet").Length);
 		Assert.Empty(StandIn.Errors);
 	}
 
@@ -182,6 +188,11 @@ public class SmallKitTests : SceneTest
 		s.SeeingDistance = 5;
 		StandIn.Run(1);
 		Assert.Equal(3, Shots("SniperBullet").Length);
+		s.SeeingDistance = 20;
+		StandIn.Run(0.1f);
+		player.active = false;
+		StandIn.Run(1);
+		Assert.Equal(4, Shots("SniperBullet").Length);
 
 		var graphics = Box("Graphics", 20, 0, 10);
 		var a = New("ASniper").At(20, 0, 0).Add<ASniperAiShooter>();
@@ -207,18 +218,20 @@ public class SmallKitTests : SceneTest
 		var asSniper = New("F").Add<ASniperAi>();
 		assault.LookAtTarget = asAssault.LookAtTarget = rush.LookAtTarget = asRush.LookAtTarget = sniper.LookAtTarget = asSniper.LookAtTarget = target;
 		rush.DistMin = asRush.DistMin = 10;
-		Hit(assault, "Bullet(Clone)");
-		Hit(asAssault, "Other");
-		Hit(rush, "Bullet(Clone)");
+		foreach (Component ai in new Component[] { assault, asAssault, rush, asRush, sniper, asSniper })
+		{
+			Hit(ai, "Other");
+			Send(ai, "OnCollisionEnter", new Collision(New("Wall"), Vector3.forward));
+		}
 		Assert.Equal(100, assault.AiHealthPoints);
 		Assert.Equal(100, asAssault.AiHealthPoints);
 		Assert.Equal(100, rush.health);
 
-		Hit(assault, "YourPlayer'sBullet(or whatever would deplete the enemie's health)", 4);
+		Hit(assault, "Bullet(Clone)", 4);
 		Hit(asAssault, "Bullet(Clone)", 4);
-		Hit(rush, "The object that depletes the AI's health (a bullet, explosion, etc.)", 6);
+		Hit(rush, "Bullet(Clone)", 6);
 		Hit(asRush, "Bullet(Clone)", 6);
-		Hit(sniper, "The object that depletes the AI's health (a bullet, explostion, etc.)", 6);
+		Hit(sniper, "Bullet(Clone)", 6);
 		Hit(asSniper, "Bullet(Clone)", 6);
 		Assert.Equal(20, assault.AiHealthPoints);
 		Assert.Equal(10, rush.health);
@@ -226,12 +239,7 @@ public class SmallKitTests : SceneTest
 		StandIn.Step();
 		Assert.True(assault && asAssault && rush && asRush && sniper && asSniper);
 
-		Hit(assault, "YourPlayer'sBullet(or whatever would deplete the enemie's health)");
-		Hit(asAssault, "Bullet(Clone)");
-		Hit(rush, "The object that depletes the AI's health (a bullet, explosion, etc.)");
-		Hit(asRush, "Bullet(Clone)");
-		Hit(sniper, "The object that depletes the AI's health (a bullet, explostion, etc.)");
-		Hit(asSniper, "Bullet(Clone)");
+		foreach (Component ai in new Component[] { assault, asAssault, rush, asRush, sniper, asSniper }) Hit(ai, "Bullet(Clone)");
 		StandIn.Step();
 		Assert.True(!assault && !asAssault && !rush && !asRush && !sniper && !asSniper);
 		Assert.Empty(StandIn.Errors);
@@ -411,6 +419,7 @@ public class SmallKitTests : SceneTest
 		var player = New("Player").Add<PlayerHealth>();
 		Hit(player, "EnemyBullet(Clone)");
 		Hit(player, "Bullet(Clone)");
+		Send(player, "OnCollisionEnter", new Collision(New("Ground"), -Vector3.up));
 		Assert.Equal(90, PlayerHealth.us);
 		Hit(player, "SniperBullet(Clone)", 2);
 		Assert.Equal(10, PlayerHealth.us);
@@ -437,7 +446,7 @@ public class SmallKitTests : SceneTest
 		Assert.Equal(20f, Shots("Bullet")[0].velocity.z, 3);
 		StandIn.Run(0.53f);
 		Assert.Equal(5, Shots("Bullet").Length);
-		Assert.Equal(4, StandIn.ClipsPlayed.Count(c => c == clip));
+		Assert.Equal(5, StandIn.ClipsPlayed.Count(c => c == clip));
 		Assert.Equal(25, gun.ammo);
 		StandIn.Release("mouse 0");
 		StandIn.Hold("r");

@@ -206,14 +206,14 @@ public class AIAnimation : MonoBehaviour
 							selectedIdleAnim = idleAnimations[selectedIdle].name;
 						}
 						
-						if(idleSounds.Length != 0)
+						if(idleSounds.Length > selectedIdle)
 							audio.clip = idleSounds[selectedIdle];
 							
 						if(animation[selectedIdleAnim].time == 0 || !(animation[selectedIdleAnim].time < animation[selectedIdleAnim].length)){
 							animation[selectedIdleAnim].time = 0;
 							animation.CrossFade(selectedIdleAnim,0.3f);
 							animation[selectedIdleAnim].wrapMode = WrapMode.Loop;
-							if(idleSounds.Length != 0){
+							if(idleSounds.Length > selectedIdle){
 								audio.volume = vol;
 								audio.Play();
 							}

@@ -82,7 +82,7 @@ public class GameStatus : MonoBehaviour
 	{
 		enemiesLeftAlive = (enemiesOnLevel - enemiesKilled);
 		levelTime = (Time.time - timeOnLevelStart);
-		levelScore = Mathf.Round((100000 * ((100 * enemiesKilled) - 50 * enemiesLeftAlive/1 + playerDeaths)) / levelTime);
+		levelScore = Mathf.Round((100000 * ((100 * enemiesKilled) - 50 * enemiesLeftAlive/1 - playerDeaths)) / levelTime);
 
 		totalEnemies = (totalEnemies + enemiesOnLevel);
 		totalEnemiesKilled = (totalEnemiesKilled + enemiesKilled);

@@ -65,6 +65,10 @@ public class ASActualShooter : MonoBehaviour
 				this.Shooting = false;
 			}
 		}
+		else
+		{
+			this.Shooting = false;
+		}
 	}
 
 	public virtual void Main()

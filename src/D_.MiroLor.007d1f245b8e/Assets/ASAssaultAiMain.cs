@@ -18,7 +18,7 @@ public class ASAssaultAiMain : MonoBehaviour
 
 	public virtual void OnCollisionEnter(Collision collision)
 	{
-		string name = collision.rigidbody.gameObject.name;
+		string name = collision.rigidbody ? collision.rigidbody.gameObject.name : null;
 		var value = "Bullet(Clone)";
 		if (false || (name == value))
 		{

@@ -23,7 +23,7 @@ public class ASniperAi : MonoBehaviour
 
 	public virtual void OnCollisionEnter(Collision collision)
 	{
-		string name = collision.rigidbody.gameObject.name;
+		string name = collision.rigidbody ? collision.rigidbody.gameObject.name : null;
 		var value = "Bullet(Clone)";
 		if (false || (name == value))
 		{

@@ -59,6 +59,10 @@ public class ASniperAiShooter : MonoBehaviour
 				this.canSeeTarget = false;
 			}
 		}
+		else
+		{
+			this.canSeeTarget = false;
+		}
 	}
 
 	public virtual void Main()

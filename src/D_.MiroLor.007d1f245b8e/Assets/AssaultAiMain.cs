@@ -19,8 +19,8 @@ public class AssaultAiMain : MonoBehaviour
 
 	public virtual void OnCollisionEnter(Collision collision)
 	{
-		string name = collision.rigidbody.gameObject.name;
-		var value = "YourPlayer'sBullet(or whatever would deplete the enemie's health)";
+		string name = collision.rigidbody ? collision.rigidbody.gameObject.name : null;
+		var value = "Bullet(Clone)";
 		if (false || (name == value))
 		{
 			this.AiHealthPoints -= 20;

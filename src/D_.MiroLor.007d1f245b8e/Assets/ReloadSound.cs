@@ -4,7 +4,7 @@ using UnityEngine;
 [Serializable]
 public class ReloadSound : MonoBehaviour
 {
-	public virtual void FixedUpdate()
+	public virtual void Update()
 	{
 		if (Input.GetKeyDown("r"))
 		{

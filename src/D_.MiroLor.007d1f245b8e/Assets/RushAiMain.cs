@@ -20,8 +20,8 @@ public class RushAiMain : MonoBehaviour
 
 	public virtual void OnCollisionEnter(Collision collision)
 	{
-		string name = collision.rigidbody.gameObject.name;
-		var value = "The object that depletes the AI's health (a bullet, explosion, etc.)";
+		string name = collision.rigidbody ? collision.rigidbody.gameObject.name : null;
+		var value = "Bullet(Clone)";
 		if (false || (name == value))
 		{
 			this.health -= 15;

@@ -41,9 +41,13 @@ public class RushAiShooter : MonoBehaviour
 			distance = Vector3.Distance(this.Player.position, this.transform.position);
 			distToPlayer = distance;
 		}
-		if (!(distToPlayer > this.DistMin))
+		if (Player && !(distToPlayer > this.DistMin))
 		{
 			this.ShootNow = true;
+		}
+		else
+		{
+			this.ShootNow = false;
 		}
 	}
 

@@ -23,8 +23,8 @@ public class SniperAi : MonoBehaviour
 
 	public virtual void OnCollisionEnter(Collision collision)
 	{
-		string name = collision.rigidbody.gameObject.name;
-		var value = "The object that depletes the AI's health (a bullet, explostion, etc.)";
+		string name = collision.rigidbody ? collision.rigidbody.gameObject.name : null;
+		var value = "Bullet(Clone)";
 		if (false || (name == value))
 		{
 			this.SniperHealth -= 15;

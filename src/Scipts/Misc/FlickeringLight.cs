@@ -18,7 +18,7 @@ float originalVolume;
 
 public virtual void Start() {
 	originalColor=GetComponent<Light>().color;	
-	originalVolume=GetComponent<AudioSource>().volume;	
+	if (GetComponent<AudioSource>()) originalVolume=GetComponent<AudioSource>().volume;	
 }
 
 public virtual void Update() {

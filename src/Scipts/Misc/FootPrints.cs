@@ -135,8 +135,8 @@ public virtual void Start(){
 numberL=numberOfFootprints;
 numberR=numberL;
 
-footVol=footAudioSource.volume;
-runVol=footAudioSource.volume;
+if (footAudioSource!=null) footVol=footAudioSource.volume;
+if (runAudioSource!=null) runVol=runAudioSource.volume;
 
 if (alternative)
 	StartCoroutine(PrintsTrigger("sounds"));

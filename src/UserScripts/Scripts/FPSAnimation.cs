@@ -281,14 +281,14 @@ public virtual void Update()
 			   		int index = UnityEngine.Random.Range(0, idleAnimations.Length); //select random number for idle
 		   			string clipName = null;
 		   			clipName = idleAnimations[index].name;
-		   			if(idleSounds.Length!=0) GetComponent<AudioSource>().clip = idleSounds[index];
+		   			if(idleSounds.Length>index) GetComponent<AudioSource>().clip = idleSounds[index];
 		   			if(animatedMesh[clipName].time == 0 ||
 		   				animatedMesh[clipName].time >= animatedMesh[clipName].length)
 		   			{
 		   				animatedMesh[clipName].time = 0;
 			   			animatedMesh.CrossFade(clipName, 0.3f); //Play selected animation
 			   			animatedMesh[clipName].wrapMode = WrapMode.Once;
-			   			if(idleSounds.Length!=0)
+			   			if(idleSounds.Length>index)
 			   			{
 			   				GetComponent<AudioSource>().volume = vol;
 			   				GetComponent<AudioSource>().Play();
@@ -380,7 +380,7 @@ public virtual void Update()
     {
     	if(!aim && walkAnims[player.currentWeapon] != null) animatedMesh.CrossFade("walk" + player.currentWeapon, 0.2f);
         else if(walkAimAnims[player.currentWeapon] != null) animatedMesh.CrossFade("walkAim" + player.currentWeapon, 0.2f);
-        cam.headBobSpeed = walkAnimsSpeed * Mathf.PI / (0.5f * walkHeadBobMultiplier * animatedMesh["walkAim" + player.currentWeapon].length);
+        cam.headBobSpeed = walkAnimsSpeed * Mathf.PI / (0.5f * walkHeadBobMultiplier * animatedMesh[(walkAimAnims[player.currentWeapon] != null ? "walkAim" : "walk") + player.currentWeapon].length);
 		if(doJumping && grounded && Time.time > footstepTimer)
 		{
 			if(leftFoot != null && swapFoot)
@@ -394,14 +394,14 @@ public virtual void Update()
    				swapFoot = !swapFoot;
    			}
 			BroadcastMessage("OnFootStrike", SendMessageOptions.DontRequireReceiver);
-			footstepTimer = Time.time + 0.5f * walkHeadBobMultiplier * animatedMesh["walkAim" +  player.currentWeapon].length / walkAnimsSpeed;
+			footstepTimer = Time.time + 0.5f * walkHeadBobMultiplier * animatedMesh[(walkAimAnims[player.currentWeapon] != null ? "walkAim" : "walk") + player.currentWeapon].length / walkAnimsSpeed;
 		}
     }
     else if(rb.velocity.magnitude > 0.6 && run)
     {
     	if(!aim && runAnims[player.currentWeapon] != null) animatedMesh.CrossFade("run" + player.currentWeapon, 0.2f);
         else if(runAimAnims[player.currentWeapon] != null) animatedMesh.CrossFade("runAim" + player.currentWeapon, 0.2f);
-        cam.headBobSpeed = runAnimsSpeed * Mathf.PI / (0.5f * runHeadBobMultiplier * animatedMesh["runAim" + player.currentWeapon].length);
+        cam.headBobSpeed = runAnimsSpeed * Mathf.PI / (0.5f * runHeadBobMultiplier * animatedMesh[(runAimAnims[player.currentWeapon] != null ? "runAim" : "run") + player.currentWeapon].length);
 		if(doJumping && grounded && Time.time > footstepTimer)
 		{
 			if(leftFoot != null && swapFoot)
@@ -415,7 +415,7 @@ public virtual void Update()
    				swapFoot = !swapFoot;
    			}
 			BroadcastMessage("OnFootStrike", SendMessageOptions.DontRequireReceiver);
-			footstepTimer = Time.time + 0.5f * runHeadBobMultiplier * animatedMesh["runAim" + player.currentWeapon].length / runAnimsSpeed;
+			footstepTimer = Time.time + 0.5f * runHeadBobMultiplier * animatedMesh[(runAimAnims[player.currentWeapon] != null ? "runAim" : "run") + player.currentWeapon].length / runAnimsSpeed;
 		}
     }
     else if(!waiting)

@@ -164,10 +164,10 @@ public class Trigger : MonoBehaviour {
 				if(actionObject.audio && actionObject.audio.isPlaying)actionObject.audio.Stop();
 				break;
 			case ActionType.AudioPlayStopTrigger :
-				if(actionObject.audio && !actionObject.audio.isPlaying){actionObject.audio.Play();}else{actionObject.audio.Stop();}
+				if(actionObject.audio && !actionObject.audio.isPlaying){actionObject.audio.Play();}else if(actionObject.audio){actionObject.audio.Stop();}
 				break;
 			case ActionType.AudioPlayPauseTrigger :
-				if(actionObject.audio && !actionObject.audio.isPlaying){actionObject.audio.Play();}else{actionObject.audio.Pause();}
+				if(actionObject.audio && !actionObject.audio.isPlaying){actionObject.audio.Play();}else if(actionObject.audio){actionObject.audio.Pause();}
 				break;
 			case ActionType.AudioChangeVolTrigger :
 				if(actionObject.audio)
@@ -193,7 +193,7 @@ public class Trigger : MonoBehaviour {
 				if(actionObject.animation && actionObject.animation.isPlaying)actionObject.animation.Stop();
 				break;
 			case ActionType.AnimationPlayStopTrigger :
-				if(actionObject.animation && !actionObject.animation.isPlaying){actionObject.animation.Play();}else{actionObject.animation.Stop();}
+				if(actionObject.animation && !actionObject.animation.isPlaying){actionObject.animation.Play();}else if(actionObject.animation){actionObject.animation.Stop();}
 				break;
 			case ActionType.SetActive :
 				actionObject.gameObject.SetActiveRecursively(true);

@@ -416,7 +416,7 @@ public class EnemyAI : MonoBehaviour {
 				
 		delta = localDirection * System.Convert.ToSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(characterMotor, "maxForwardSpeed")) * directionLength;
 		
-		var movement = Vector3.forward;
+		var movement = Vector3.forward * directionLength;
 		if (movement.magnitude > 1) movement = movement.normalized;
 		Boo.Lang.Runtime.RuntimeServices.SetProperty(characterMotor, "desiredMovementDirection", movement);
 		

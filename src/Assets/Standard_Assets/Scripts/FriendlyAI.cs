@@ -640,7 +640,7 @@ public class FriendlyAI : MonoBehaviour
 			direction = forward * motor.maxForwardSpeed * forwardSpeed;
 		
 			// Move towards the destination!
-			Vector3 dir2 = Vector3.forward;
+			Vector3 dir2 = Vector3.forward * forwardSpeed;
 			if (dir2.magnitude <= 1) dir2 = Vector3.ClampMagnitude(dir2, 1);
 			else dir2 = dir2.normalized;
 			motor.desiredMovementDirection = dir2;

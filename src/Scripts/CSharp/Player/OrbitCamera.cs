@@ -23,6 +23,8 @@ public class OrbitCamera : MonoBehaviour {
 		if (target == null)
 			target = player.transform;
 		rotation = transform.rotation;
+		x = Mathf.Atan2(transform.forward.x, transform.forward.z) * Mathf.Rad2Deg;
+		y = -Mathf.Asin(transform.forward.y) * Mathf.Rad2Deg;
 	}
 
 	public virtual void LateUpdate ()

@@ -308,6 +308,7 @@ public class PlayerSpeech : MonoBehaviour {
 				StartCoroutine(MaySpeak(enemyDetectionSound, 0.5f));
 				enemyDetectionTimer = Time.time + Random.Range(0.75f, 1.25f) * enemyDetectionInterval;
 				wasDetected = true;
+				currentEnemy = enemy;
 			}
 		} else if(distanceToEnemy < seekRange && enemySearchSound.Length != 0 && enemy != null && wasDetected) {
 			enemySearchTimer += Time.deltaTime;
@@ -380,12 +381,12 @@ public class PlayerSpeech : MonoBehaviour {
 		yield return new WaitForSeconds(delay);
 		if(!playing) {
 			playing = true;
-			audio.clip = sound[Random.Range(0, sound.Length)];
+			AudioClip clip = audio.clip = sound[Random.Range(0, sound.Length)];
 			audio.loop = false;
 			audio.volume = vol;
 			audio.Play();
 			yield return new WaitForSeconds(audio.clip.length);
-			playing = false;
+			if(audio.clip == clip) playing = false;
 		}
 	}
 	
@@ -405,12 +406,12 @@ public class PlayerSpeech : MonoBehaviour {
 		yield return new WaitForSeconds(delay);
 		playing = true;
 		audio.Stop();
-		audio.clip = sound[Random.Range(0, sound.Length)];
+		AudioClip clip = audio.clip = sound[Random.Range(0, sound.Length)];
 		audio.loop = false;
 		audio.volume = vol;
 		audio.Play();
 		yield return new WaitForSeconds(audio.clip.length);
-		playing = false;		//let other sounds play first
+		if(audio.clip == clip) playing = false;		//let other sounds play first
 	}
 	
 	/// <summary>
@@ -434,7 +435,7 @@ public class PlayerSpeech : MonoBehaviour {
 		audio.volume = vol;
 		audio.Play();
 		yield return new WaitForSeconds(audio.clip.length);
-		playing = false;
+		if(audio.clip == sound) playing = false;
 	}
 	
 	/// <summary>

@@ -36,9 +36,9 @@ public class PlayerSpeechTrigger : MonoBehaviour {
 	public IEnumerator OnTriggerEnter(Collider col) {
 		var player = (PlayerSpeech)col.GetComponent(typeof(PlayerSpeech));
 		if(!busy && player != null) {
+			busy = true;
 			yield return new WaitForSeconds(delay);
 			player.TriggeredSound(soundIndex);
-			busy = true;
 			if(deleteAfterUse)
 				DestroyObject(gameObject);
 		}

@@ -246,14 +246,14 @@ public class AnimalAI: MonoBehaviour
 												else
 														s = idleAnim [i].name;
 
-												if (idleSounds.Length != 0)
+												if (idleSounds.Length > i)
 														audio.clip = idleSounds [i];
 
 												if (animation [s].time == 0 || animation [s].time >= animation [s].length) {
 														animation [s].time = 0;
 														animation.CrossFade (s, 0.3f);			
 														animation [s].wrapMode = WrapMode.Loop;
-														if (idleSounds.Length != 0) {
+														if (idleSounds.Length > i) {
 																audio.loop = true;
 																audio.volume = vol;
 																audio.Play ();
@@ -688,7 +688,7 @@ public class AnimalAI: MonoBehaviour
 				
 						// Apply the direction to the CharacterMotor
 						// Set rotateDirection length to 1
-						Vector3 s = Vector3.forward;
+						Vector3 s = Vector3.forward * directionFallof;
 						if (s.magnitude > 1)
 								s = s.normalized;
 						SetMemberValue (myCharacterMotor, "desiredMovementDirection", s);

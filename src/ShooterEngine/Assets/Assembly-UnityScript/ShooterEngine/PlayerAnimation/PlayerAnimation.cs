@@ -446,7 +446,7 @@ public class PlayerAnimation : MonoBehaviour
                     {
                         name = idleAnimations[num].name;
                     }
-                    if (Extensions.get_length(idleSounds) != 0)
+                    if (Extensions.get_length(idleSounds) > num)
                     {
                         GetComponent<UnityEngine.AudioSource>().clip = idleSounds[num];
                     }
@@ -455,7 +455,7 @@ public class PlayerAnimation : MonoBehaviour
                         GetComponent<UnityEngine.Animation>()[name].time = 0f;
                         GetComponent<UnityEngine.Animation>().CrossFade(name, 0.3f);
                         GetComponent<UnityEngine.Animation>()[name].wrapMode = WrapMode.Loop;
-                        if (Extensions.get_length(idleSounds) != 0)
+                        if (Extensions.get_length(idleSounds) > num)
                         {
                             GetComponent<UnityEngine.AudioSource>().volume = vol;
                             GetComponent<UnityEngine.AudioSource>().Play();

@@ -8,13 +8,13 @@ public class PlayerHealth : MonoBehaviour
 
 	public virtual void OnCollisionEnter(Collision collision)
 	{
-		string name = collision.rigidbody.gameObject.name;
+		string name = collision.rigidbody ? collision.rigidbody.gameObject.name : null;
 		var value = "EnemyBullet(Clone)";
 		if (false || (name == value))
 		{
 			PlayerHealth.us -= 10;
 		}
-		string name2 = collision.rigidbody.gameObject.name;
+		string name2 = collision.rigidbody ? collision.rigidbody.gameObject.name : null;
 		var value2 = "SniperBullet(Clone)";
 		if (false || (name2 == value2))
 		{

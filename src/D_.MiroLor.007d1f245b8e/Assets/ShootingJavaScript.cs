@@ -24,8 +24,8 @@ public class ShootingJavaScript : MonoBehaviour
 		var instanceBullet = (Transform)UnityEngine.Object.Instantiate(this.prefabBullet, this.transform.position, this.transform.rotation);
 		instanceBullet.rigidbody.AddForce(this.transform.forward*this.shootForce);
 		this.ammo--;
-		yield return new WaitForSeconds(this.RateOfFire);
 		audio.Play();
+		yield return new WaitForSeconds(this.RateOfFire);
 		this.ReadytoShoot = true;
 		ShootAnim.On = false;
 	}
@@ -38,7 +38,7 @@ public class ShootingJavaScript : MonoBehaviour
 		this.ammo = 30;
 	}
 
-	public virtual void FixedUpdate()
+	public virtual void Update()
 	{
 		var value = true;
 		if ((Input.GetKey("mouse 0") && this.ReadytoShoot == value) && this.ammo > 0)

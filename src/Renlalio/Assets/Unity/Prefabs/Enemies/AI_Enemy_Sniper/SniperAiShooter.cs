@@ -36,7 +36,7 @@ public class SniperAiShooter : MonoBehaviour {
 		Vector3 fwd = transform.TransformDirection(Vector3.forward);
 		RaycastHit hit = default(RaycastHit);
 		Debug.DrawRay(transform.position, fwd * 1000, Color.red);
-		if (Physics.Raycast(transform.position, fwd, out hit, 1000)) if (hit.collider.gameObject.name == "YourPlayer\'sName" && DistToPlayer <= SeeingDistance) canSeeTarget = true;
+		if (Physics.Raycast(transform.position, fwd, out hit, 1000) && hit.collider.gameObject.name == "YourPlayer\'sName" && DistToPlayer <= SeeingDistance) canSeeTarget = true;
  else canSeeTarget = false;
 	}
 	
