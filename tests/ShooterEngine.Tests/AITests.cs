@@ -73,7 +73,7 @@ public class AITests : SceneTest
 		anim.shootAnims[1] = new AnimationClip("shoot", 1);
 		anim.reloadAnims[1] = new AnimationClip("reload", 1);
 		anim.locomotionAnims[1] = "walk";
-		anim.idleAnimations = new[] { new AnimationClip("look", 2) };
+		anim.idleAnimations = new[] { new AnimationClip("look", 2), new AnimationClip("stretch", 2) };
 		anim.idleSounds = Say("hum");
 
 		StandIn.Step();
@@ -86,7 +86,8 @@ public class AITests : SceneTest
 		Assert.False(go.Get<LegAnimator>().startAutomatically);
 
 		anim.SendMessage("StartIdle");
-		StandIn.Run(3.5f);
+		// The seeded Random picks the idle without a sound first, the one with it later.
+		StandIn.Run(20);
 		Assert.True(a.IsPlaying("idleAnimation0"));
 		Assert.True(Played(anim.idleSounds[0]));
 
@@ -298,7 +299,7 @@ public class AITests : SceneTest
 	public void AnimalAIAsEnemyBarksRunsAndJumpsAtThePlayer()
 	{
 		Ground();
-		Point("Shared", 0, 0);
+		Point("Shared", 0, 5);
 		BoxCollider body = Target("Player", 0, 30).Get<BoxCollider>();
 		body.size = new Vector3(1, 2, 1);
 		body.gameObject.layer = 8;
@@ -310,6 +311,10 @@ public class AITests : SceneTest
 		dog.attackSound = Say("bite");
 		dog.walkSounds = Say("step");
 		dog.runSounds = Say("run");
+		// Turned away from its waypoint, it turns before it walks.
+		dog.transform.rotation = Quaternion.Euler(0, 180, 0);
+		StandIn.Step();
+		Assert.Equal(0, dog.transform.position.z);
 
 		float top = 0;
 		bool touching = false;
@@ -361,12 +366,13 @@ public class AITests : SceneTest
 		dog.jumpAnim = new[] { new AnimationClip("leap", 1) };
 		dog.animation.AddClip(dog.jumpAnim[0], "leap");
 		dog.jumpingSound = Clip("thud");
-		dog.idleAnim = new[] { new AnimationClip("sniff", 2) };
+		dog.idleAnim = new[] { new AnimationClip("sniff", 2), new AnimationClip("scratch", 2) };
 		dog.idleSounds = Say("pant");
 
 		StandIn.Run(1);
 		Assert.True(dog.animation.IsPlaying("leap"));
-		StandIn.Run(4);
+		// The seeded Random picks the idle without a sound first, the one with it later.
+		StandIn.Run(20);
 		Assert.Equal(50, dog.gameObject.Get<CharacterDamage>().hitPoints);
 		Assert.True(Played(dog.jumpingSound));
 		Assert.True(dog.animation.IsPlaying("idleAnimation0"));

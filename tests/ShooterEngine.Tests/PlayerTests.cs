@@ -184,6 +184,7 @@ public class PlayerTests : SceneTest
 	public void FpsAnimationWalksBobsAimsAndShoots()
 	{
 		Fps();
+		anim.walkAimAnims = Anims("walkAim", 2); anim.runAimAnims = Anims("runAim", 2);
 		var gun = player.weapon[1].transform;
 		GameObject wall = New("Wall", typeof(BoxCollider)).At(0, 0, 5);
 		wall.Get<BoxCollider>().size = new Vector3(10, 10, 1);
@@ -193,6 +194,8 @@ public class PlayerTests : SceneTest
 		Assert.True(root.transform.position.z > 0.4f);
 		Assert.True(cam.transform.localPosition.y > 0.61f);
 		Assert.True(mesh.IsPlaying("walk1"));
+		StandIn.Hold("left shift"); StandIn.Run(0.2f); StandIn.Release("left shift");
+		Assert.True(mesh.IsPlaying("run1"));
 		StandIn.SetAxis("Vertical", 0); StandIn.SetAxis("Mouse Y", 10); StandIn.Step(); StandIn.SetAxis("Mouse Y", 0);
 		Press("DownSight"); StandIn.Run(0.4f);
 		Assert.True(anim.aim); Assert.True(mesh.IsPlaying("standAim1"));
@@ -214,7 +217,10 @@ public class PlayerTests : SceneTest
 	{
 		var pa = Tps();
 		var gun = player.weapon[1];
-		StandIn.Step();
+		pa.idleAnimations = new[] { new AnimationClip("idle", 1), new AnimationClip("yawn", 1) };
+		pa.idleSounds = new[] { Clip("sigh") };
+		StandIn.Run(3.5f);
+		Assert.True(mesh.IsPlaying("idleAnimation1"));
 		StandIn.SetAxis("Vertical", 1); StandIn.Run(0.5f); StandIn.SetAxis("Vertical", 0);
 		Assert.True(root.transform.position.z > 0.5f);
 		StandIn.SetAxis("Mouse X", 10); StandIn.Step(); StandIn.SetAxis("Mouse X", 0);
@@ -291,6 +297,8 @@ public class PlayerTests : SceneTest
 	public void FpsAnimationIdlesRunsCrouchesAndDeactivatesBombs()
 	{
 		Fps();
+		anim.idleAnimations = new[] { anim.idleAnimations[0], anim.idleAnimations[0] };
+		anim.idleSounds = new[] { Clip("sigh") };
 		var capsule = root.Get<CapsuleCollider>();
 		StandIn.Run(3.3f);
 		Assert.True(mesh.IsPlaying("idle"));

@@ -81,7 +81,7 @@ public class WeaponTests : SceneTest
 		Assert.Equal(80, walls[1].hitPoints);
 		Assert.Equal(100, walls[2].hitPoints);
 		Assert.True(stopped == null);
-		Assert.Contains(Clones(crack.name), c => c.transform.parent == glass.transform);
+		Assert.Single(Clones(crack.name), c => c.transform.parent == glass.transform);
 		Assert.Contains(Clones(crack.name), c => c.transform.parent == pane.transform);
 		Assert.True(Played(glassSound) && Played(waterSound));
 		Assert.NotEmpty(Clones(splash.name));
@@ -102,6 +102,8 @@ public class WeaponTests : SceneTest
 		Bullet ricochet = Shot(0, 0, 60), stopped = Shot(0, 10), hit = Shot(0, 20), lost = Shot(0, 30);
 		hit.bulletFleshSplat = new[] { splat };
 		hit.bulletFleshHole = new[] { blood };
+		GameObject chip = Prefab("Chip");
+		stopped.bulletConcreteImpact = hit.bulletConcreteImpact = new[] { chip };
 
 		StandIn.Step();
 		Assert.Equal(90, g.hitPoints);
@@ -112,6 +114,7 @@ public class WeaponTests : SceneTest
 		Assert.Single(Clones(splat.name));
 		Assert.Equal(1, GameStatus.projectors);
 		Assert.Equal(enemy.transform, Clones(blood.name)[0].transform.parent);
+		Assert.Empty(Clones(chip.name));
 		StandIn.Run(3.1f);
 		Assert.True(lost == null && ricochet == null);
 		Assert.Empty(StandIn.Errors);
