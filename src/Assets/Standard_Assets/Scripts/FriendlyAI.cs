@@ -751,12 +751,12 @@ public class FriendlyAI : MonoBehaviour
 				audio.Play();
 			}
 	
-			if (transmitted.Length != 0)
+			if (transmitted.Length > rand)
 			if (transmitted[rand] != null)
 			player.audio.PlayOneShot(transmitted[rand], player.audio.volume);
 
 			if (sound.Length != 0 && sound[rand] != null) yield return new WaitForSeconds(sound[rand].length);
-			else if (transmitted[rand] != null) yield return new WaitForSeconds(transmitted[rand].length);
+			else if (transmitted.Length > rand && transmitted[rand] != null) yield return new WaitForSeconds(transmitted[rand].length);
 
 			playing = false;
 		}
