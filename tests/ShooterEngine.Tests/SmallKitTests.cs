@@ -218,7 +218,8 @@ public class SmallKitTests : SceneTest
 		var asSniper = New("F").Add<ASniperAi>();
 		assault.LookAtTarget = asAssault.LookAtTarget = rush.LookAtTarget = asRush.LookAtTarget = sniper.LookAtTarget = asSniper.LookAtTarget = target;
 		rush.DistMin = asRush.DistMin = 10;
-		foreach (Component ai in new Component[] { assault, asAssault, rush, asRush, sniper, asSniper })
+		Component[] ais = { assault, asAssault, rush, asRush, sniper, asSniper };
+		foreach (Component ai in ais)
 		{
 			Hit(ai, "Other");
 			Send(ai, "OnCollisionEnter", new Collision(New("Wall"), Vector3.forward));
@@ -239,7 +240,7 @@ public class SmallKitTests : SceneTest
 		StandIn.Step();
 		Assert.True(assault && asAssault && rush && asRush && sniper && asSniper);
 
-		foreach (Component ai in new Component[] { assault, asAssault, rush, asRush, sniper, asSniper }) Hit(ai, "Bullet(Clone)");
+		foreach (Component ai in ais) Hit(ai, "Bullet(Clone)");
 		StandIn.Step();
 		Assert.True(!assault && !asAssault && !rush && !asRush && !sniper && !asSniper);
 		Assert.Empty(StandIn.Errors);
