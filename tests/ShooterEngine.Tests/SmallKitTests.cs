@@ -8,7 +8,6 @@ public class SmallKitTests : SceneTest
 	{
 		PlayerHealth.us = 100;
 		DeathCam.isOn = ShootAnim.On = ShootAnim.Reload = false;
-		AssaultAiMain.isWalkAnim = RushAiMain.isWalking = ASRushAiMain.isWalking = false;
 	}
 
 	static Transform Bullet(string name) { return Prefab(name, typeof(Rigidbody)).transform; }
@@ -78,7 +77,7 @@ public class SmallKitTests : SceneTest
 		var asAi = New("ASAI").Add<ASAssaultAiMain>();
 		StandIn.Run(0.2f);
 		Assert.Equal(1.4f, ai.transform.position.z, 3);
-		Assert.True(AssaultAiMain.isWalkAnim);
+		Assert.True(ai.isWalkAnim);
 		var graphics = Box("Graphics", 3, 0, 30, 10);
 		ai.LookAtTarget = asAi.LookAtTarget = graphics.transform;
 		StandIn.Run(0.2f);
@@ -121,11 +120,11 @@ public class SmallKitTests : SceneTest
 		foreach (Component a in new Component[] { rush, asRush }) Assert.Equal(Vector3.zero, a.transform.position);
 		player.At(0, 0, 20);
 		StandIn.Run(0.2f);
-		Assert.True(RushAiMain.isWalking && ASRushAiMain.isWalking);
+		Assert.True(rush.isWalking && asRush.isWalking);
 		Assert.Equal(1.4f, rush.transform.position.z, 3);
 		Assert.Equal(1.4f, asRush.transform.position.z, 3);
 		StandIn.Run(3);
-		Assert.False(RushAiMain.isWalking || ASRushAiMain.isWalking);
+		Assert.False(rush.isWalking || asRush.isWalking);
 		Assert.InRange(rush.DistToPlayer, 4.8f, 5f);
 		Assert.InRange(asRush.DistToPlayer, 4.8f, 5f);
 		Assert.Empty(StandIn.Errors);
@@ -256,15 +255,24 @@ public class SmallKitTests : SceneTest
 		var rush = rushGo.Add<RushAiMain>();
 		rush.Player = rush.LookAtTarget = player.transform;
 		rush.DistMax = 30;
+		var idleGo = New("IdleRush").At(0, 0, -100);
+		Animation idleAnim = Anim(idleGo, "YourWalkingAnimation");
+		idleGo.Add<RushAiAnimCon>();
+		var idle = idleGo.Add<RushAiMain>();
+		idle.Player = idle.LookAtTarget = player.transform;
+		idle.DistMax = 30;
 		var assaultGo = New("Assault");
 		Animation assaultAnim = Anim(assaultGo, "YourWalkingAnimHere");
 		assaultGo.Add<AiAnimCon>();
+		var assault = assaultGo.Add<AssaultAiMain>();
+		assault.enabled = false;
 		StandIn.Run(0.1f);
 		Assert.False(rushAnim.isPlaying || assaultAnim.isPlaying);
-		assaultGo.Add<AssaultAiMain>();
+		assault.enabled = true;
 		player.At(0, 0, 20);
 		StandIn.Run(0.1f);
 		Assert.True(rushAnim.IsPlaying("YourWalkingAnimation"));
+		Assert.False(idleAnim.isPlaying);
 		Assert.True(assaultAnim.IsPlaying("YourWalkingAnimHere"));
 		Assert.Empty(StandIn.Errors);
 	}

@@ -7,7 +7,7 @@ public class AiAnimCon : MonoBehaviour
 	public virtual void Update()
 	{
 		var value = true;
-		if (AssaultAiMain.isWalkAnim == value)
+		if (((AssaultAiMain)this.GetComponent(typeof(AssaultAiMain))).isWalkAnim == value)
 		{
 			animation.Play("YourWalkingAnimHere");
 		}

@@ -6,7 +6,7 @@ public class AssaultAiMain : MonoBehaviour
 {
 	public float zSpeed;
 	public int Lrotator;
-	public static bool isWalkAnim;
+	public bool isWalkAnim;
 	public Transform LookAtTarget;
 	public int AiHealthPoints;
 	public bool look;
@@ -35,7 +35,7 @@ public class AssaultAiMain : MonoBehaviour
 	public virtual void FixedUpdate()
 	{
 		bool value = true;
-		AssaultAiMain.isWalkAnim = true;
+		this.isWalkAnim = true;
 		this.StartCoroutine("Rotater");
 		Vector3 direction = this.transform.TransformDirection(Vector3.forward);
 		var /* RaycastHit */ info = default(RaycastHit);

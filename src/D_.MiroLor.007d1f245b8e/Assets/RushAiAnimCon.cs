@@ -7,7 +7,7 @@ public class RushAiAnimCon : MonoBehaviour
 	public virtual void Update()
 	{
 		var value = true;
-		if (RushAiMain.isWalking == value)
+		if (((RushAiMain)this.GetComponent(typeof(RushAiMain))).isWalking == value)
 		{
 			animation.Play("YourWalkingAnimation");
 		}

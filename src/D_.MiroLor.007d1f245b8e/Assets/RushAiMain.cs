@@ -9,7 +9,7 @@ public class RushAiMain : MonoBehaviour
 	public Transform LookAtTarget;
 	public bool isAwareOfPlayer;
 	public int health;
-	public static bool isWalking;
+	public bool isWalking;
 	public float DistMax;
 	public float DistMin;
 
@@ -47,13 +47,13 @@ public class RushAiMain : MonoBehaviour
 		if (this.isAwareOfPlayer == value)
 		{
 			this.transform.LookAt(this.LookAtTarget);
-			RushAiMain.isWalking = true;
+			this.isWalking = true;
 		}
 		else
 		{
-			RushAiMain.isWalking = false;
+			this.isWalking = false;
 		}
-		if (RushAiMain.isWalking == value)
+		if (this.isWalking == value)
 		{
 			this.transform.Translate(0, 0, 0.14f);
 		}
